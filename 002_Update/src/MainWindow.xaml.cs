@@ -1,0 +1,327 @@
+using System;
+
+using System.Windows;
+using System.Xml;
+using System.Xml.XPath;
+using System.Diagnostics;
+using System.Reflection;
+using System.IO;
+using System.Net;
+using System.ComponentModel;
+using Ionic.Zip;
+
+
+namespace Update
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    /// 
+
+    public partial class MainWindow : Window, INotifyPropertyChanged
+    {
+        #region private fileds
+        private string AppUpdateURL;
+        private double progressValue;
+        private string status;
+        private bool IsFinished = true;
+        #endregion
+
+        #region Public Properties
+        public bool IsUpdateAvailable { get; private set; }
+        public string DownloadUrl { get; set; }
+        public Version YourVersion { get; set; }
+        public string YourVersionString { get; set; }
+        public Version LatestVersion { get; set; }
+        public string LatestVersionString { get; set; }
+        public string ProductName { get; set; }
+        public string ReasonsToUpdate { get; set; }
+
+        public double ProgressValue
+        {
+            get
+            {
+                return progressValue;
+            }
+            set
+            {
+                progressValue = value;
+                OnPropertyChanged("ProgressValue");
+            }
+
+        }
+        public string Status
+        {
+            get
+            {
+                return status;
+            }
+            set
+            {
+                status = value;
+                OnPropertyChanged("Status");
+            }
+        }
+        #endregion
+
+        #region Constructors
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3;
+
+            this.DataContext = this;
+        }
+        #endregion
+
+        #region Window Functions
+
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            e.Cancel = !IsFinished;
+        }
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (Environment.GetCommandLineArgs().Length == 1)
+            {
+                this.AppUpdateURL = "https://updates.example/TestUpdates/MJSU.xml"; 
+            }
+            else
+            {
+                this.AppUpdateURL = Environment.GetCommandLineArgs()[1];
+            }
+            UpdateVersionInfo();
+            this.YourVersionField.Text = (this.YourVersion != null) ? this.YourVersion.ToString() : "n/a";
+            this.LatestVersionField.Text = (this.LatestVersion != null) ? this.LatestVersion.ToString() : "n/a";
+            this.ReasonsField.Text = this.ReasonsToUpdate;
+            this.ReasonsField.Visibility = this.ReasonsCaption.Visibility = this.IsUpdateAvailable ? Visibility.Visible : Visibility.Collapsed;
+            this.progressBar.Visibility = Visibility.Hidden;
+            this.UpdateButton.IsEnabled = this.IsUpdateAvailable;
+        }
+
+        private void Close_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        private void UpdateButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.progressBar.Visibility = Visibility.Visible;
+            this.UpdateButton.IsEnabled = false;
+            this.CloseButton.IsEnabled = false;
+            IsFinished = false;
+            BackgroundWorker bw = new BackgroundWorker();
+
+            bw.DoWork += new DoWorkEventHandler(DoDownloadWork); 
+            bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(RunWorkerCompleted);
+
+            // start the worker thread
+            bw.RunWorkerAsync();
+        }
+        #endregion
+        #region GetUpdates
+        private void DownloadLatestVersionInfo()
+        {
+            XmlDocument xd = new XmlDocument();
+            try
+            {
+                
+                HttpWebRequest webReq = (HttpWebRequest)WebRequest.Create(this.AppUpdateURL);
+                SetProxy(webReq);
+                String text = "";
+                using (StreamReader reader = new StreamReader(webReq.GetResponse().GetResponseStream()))
+                {
+                    // it's a small file, it's OK
+                    text = reader.ReadToEnd();
+                }
+
+                xd.LoadXml(text);
+                XmlNode product = xd.SelectSingleNode("Product/Release");
+
+                string version = GetNodeText(product, "@Version");
+                if (version != null) LatestVersion = new Version(version);
+
+                string reasons = GetNodeText(product, "ReasonsToUpdate");
+                if (reasons != null) ReasonsToUpdate = reasons;
+
+                // Извлекаем URL
+                string url = GetNodeText(product, "@Download");
+                if (url != null) DownloadUrl = url;
+                
+                // Есть ли свежее обновление?
+                IsUpdateAvailable = YourVersion < LatestVersion;
+            }
+            catch (Exception ex)
+            {
+               Console.Write( ex.Message); 
+            }
+        }
+         #endregion
+        #region File functions
+        /// <summary>
+        /// Загружает файл по указанному http-URL
+        /// </summary>
+        /// <param name="url">Адрес загрузки файла</param>
+        /// <param name="path">Путь для сохранения файла</param>
+        public void Download(string url,string path )
+        {
+             int chunkSize = 10 * 1024; // 10 Kb
+             byte[] chunk = new byte[chunkSize];  // буфер для считывания одной порции 
+            int bytes;                  // реальное количество считанных байт
+            double size = 0;            // размер файла
+            double downloaded = 0;      // сколько уже скачали 
+            FileStream fs = new FileStream(path, FileMode.Create);
+
+            HttpWebRequest webReq;
+            HttpWebResponse webResp= null;
+                try
+                {
+                    webReq = (HttpWebRequest)WebRequest.Create(url);
+                    SetProxy(webReq);
+                    webResp = (HttpWebResponse)webReq.GetResponse();
+                    size = webResp.ContentLength;   // размер файла
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex.Message);
+                }
+                while (downloaded < size)
+                {
+                    // получаем следующую порцию
+                    bytes = webResp.GetResponseStream().Read(chunk, 0, chunkSize);
+                    if (bytes == 0) break;
+                    downloaded += bytes;
+                    // записываем её в файл
+                    fs.Write(chunk, 0, bytes);
+                    ProgressValue=(downloaded/ size*100);
+                }
+            fs.Close();
+            webResp.Close();
+        }
+        #endregion
+        #region Proxy
+        private void SetProxy(HttpWebRequest webReq)
+        {
+
+            IWebProxy p = WebRequest.GetSystemWebProxy();
+            p.Credentials = CredentialCache.DefaultCredentials;
+            webReq.Proxy = p;
+            webReq.UseDefaultCredentials = true;
+            webReq.PreAuthenticate = true;
+        }
+        #endregion
+        public void Unzip()
+        {
+            try
+            {
+                if (Directory.Exists(@".\Temp\SEUpdate"))
+                {
+                    Directory.Delete(@".\Temp\SEUpdate", true);
+                }
+                Directory.CreateDirectory(@".\Temp\SEUpdate");
+
+                using (ZipFile zip = ZipFile.Read(@".\Temp\LorraTec.zip"))
+                { 
+                    foreach (ZipEntry e in zip)
+                    {
+                        e.Extract(@".\Temp\SEUpdate", ExtractExistingFileAction.OverwriteSilently);
+                       
+                    }                  
+                }
+
+                this.Status = "Please do not interupt during update process.\n Updating with latest version...";
+
+                // lets replace the files in current directory with files extracted from zip package
+                foreach (var sourcePath in Directory.GetFiles(@".\Temp\SEUpdate"))
+                {
+                    var destPath = sourcePath.Substring(sourcePath.LastIndexOf("\\") + 1);
+
+                    try
+                    {
+                        File.Copy(sourcePath, destPath, true);
+                    }
+                    catch { } // Locked Files will bug out so don't crash
+                }
+
+                // after this temp directory is useless so lets delete it nad remove zip package form temp
+                Directory.Delete(@".\Temp\SEUpdate", true);
+                File.Delete(@".\Temp\LorraTec.zip");
+             
+             }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+        #region Events
+        private void RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            this.CloseButton.IsEnabled = true;
+            IsFinished = true;
+            Process p = new Process();
+            p.StartInfo.UseShellExecute = false;
+            p.StartInfo.FileName = "LorraTec.exe";
+            p.Start();  
+            this.Close();
+        }
+        private void DoDownloadWork(object sender, DoWorkEventArgs e)
+        {
+            try
+            {
+                Status = "Please do not interupt during update process.\n Downloading updates...";
+                if (File.Exists(@".\Temp\LorraTec.zip")) File.Delete(@".\Temp\LorraTec.zip");
+                Download(DownloadUrl, @".\Temp\LorraTec.zip");
+
+                Status = "Please do not interupt during update process.\n Extrating updates...";
+                Unzip();
+                Status = "Software has been successfully updated.";
+                IsFinished = true;
+            }
+            catch (Exception ex)
+            { 
+                Status = "Error in update:\n "+ ex.Message; 
+            }
+        }
+
+        #endregion       
+        # region Update Non-xml
+        public void UpdateVersionInfo()
+        {
+            
+            try
+            {
+                byte[] _mem = File.ReadAllBytes("LorraTec.exe");
+
+                Assembly _asm = Assembly.Load(_mem);
+
+                this.ProductName = "LorraTec";
+                this.YourVersion = _asm.GetName().Version;
+                this.YourVersionString = _asm.GetName().Version.ToString();
+                DownloadLatestVersionInfo();
+            }
+            catch (Exception ex) {
+
+                Console.Write(ex.Message);
+            }
+            finally
+            {
+            }
+        }
+        #endregion
+        private static string GetNodeText(XmlNode x, string xpath)
+        {
+            XmlNode node = x.SelectSingleNode(xpath);
+            if (node == null) return null;
+            return node.InnerText;
+        }
+        #region IMPLEMENTATERS PROPERTYCHANGED
+        public event PropertyChangedEventHandler PropertyChanged;
+        public void OnPropertyChanged(string prop) 
+        {
+            if (this.PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(prop));
+        }
+        #endregion
+    }
+}
