@@ -142,7 +142,7 @@ namespace LorraTec.Dialogs
 
         private void Preview_Click(object sender, RoutedEventArgs e)
         {
-            // The button Tag is bound to the book's Name, so the preview receives the name.
+            // The button Tag is bound to the book's MJBN, which the preview reads the book by.
             var preview = new BookPreview((sender as Button).Tag as string);
             preview.Owner = Window.GetWindow(this);
             preview.WindowStartupLocation = WindowStartupLocation.CenterOwner;

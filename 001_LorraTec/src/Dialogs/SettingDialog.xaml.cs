@@ -712,7 +712,7 @@ namespace LorraTec.Dialogs
         {
             IList<Book> allBooks = new BookDAO().ReadAll();
 
-            int counter = 1;
+            int counter = 0;
             int total = allBooks.Count;
 
             var dr = ProgressDialog.Execute(this, MaktabaUtil.GetString("creatingThumbs"), (bw, we) =>

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using LorraTec.Controls;
 using LorraTec.Database.DAO;
 using LorraTec.Database.Entities;
 using LorraTec.Enums;
@@ -158,7 +157,7 @@ namespace LorraTec.Dockables
             }
             else
             {
-                searchString.Append("(" + searchOptions + "|");
+                searchString.Append("(" + searchOptions.SearchText + "|");
                 for (int j = 0; j < words.Length - 1; j++)
                 {
                     searchString.Append(words[j] + "|");
@@ -224,6 +223,30 @@ namespace LorraTec.Dockables
             researchItem.SortKey = research.Items.Count + 1;
 
             this.mainWindow.AddNewResearchItem(researchItem, research);
+        }
+
+        /// <summary>
+        /// Stores the note box as the page's note: a new note is added, an existing one changed,
+        /// and an emptied one deleted.
+        /// </summary>
+        private void SaveNote_Click(object sender, RoutedEventArgs e)
+        {
+            Note note = this.Note;
+            if (string.IsNullOrEmpty(txtNote.Text))
+            {
+                if (note != null)
+                    noteDAO.Delete(book.MJBN, this.CurrentPage);
+            }
+            else if (note == null)
+            {
+                noteDAO.Add(new Note { MJBN = book.MJBN, PageNo = this.CurrentPage, Notes = txtNote.Text });
+            }
+            else
+            {
+                note.Notes = txtNote.Text;
+                noteDAO.Update(note);
+            }
+            InternalPropertyChanged("Notes");
         }
 
         private void CrossButton_Click(object sender, RoutedEventArgs e)

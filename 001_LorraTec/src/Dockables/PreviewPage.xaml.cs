@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using LorraTec.Controls;
 using LorraTec.Database.DAO;
 using LorraTec.Database.Entities;
 using LorraTec.Enums;
@@ -137,7 +136,7 @@ namespace LorraTec.Dockables
             }
             else
             {
-                searchString.Append("(" + searchOptions + "|");
+                searchString.Append("(" + searchOptions.SearchText + "|");
                 // Every word except the last is followed by "|", and the last one closes the
                 // group. For example, words a, b, c append "a|b|c)".
                 for (int j = 0; j < words.Length - 1; j++)

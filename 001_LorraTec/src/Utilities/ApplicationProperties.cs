@@ -431,11 +431,11 @@ namespace LorraTec.Utilities
         public IhrabMatch LastIhrabMatch
         {
             get {
-                // Only 1 reads as Full; every other number reads as Partial.
-                return Int32.Parse(GetPropertyValue("LastIhrabMatch")) == 1 ? IhrabMatch.Full : IhrabMatch.Partial; }
+                // Only 1 reads as WithIhrab; every other number reads as WithoutIhrab.
+                return Int32.Parse(GetPropertyValue("LastIhrabMatch")) == 1 ? IhrabMatch.WithIhrab : IhrabMatch.WithoutIhrab; }
             set
             {
-                SetPropertyValue("LastIhrabMatch", value == IhrabMatch.Full ? "1" : "2");
+                SetPropertyValue("LastIhrabMatch", value == IhrabMatch.WithIhrab ? "1" : "2");
             }
         }
 
@@ -443,8 +443,8 @@ namespace LorraTec.Utilities
         {
             get
             {
-                // Only 1 reads as CompleteBook; every other number reads as ThisPage.
-                return Int32.Parse(GetPropertyValue("LastSearchCriteria")) == 1 ? SearchCriteria.CompleteBook : SearchCriteria.ThisPage;
+                // Only 1 reads as CompleteBook; every other number reads as OnlyTitles.
+                return Int32.Parse(GetPropertyValue("LastSearchCriteria")) == 1 ? SearchCriteria.CompleteBook : SearchCriteria.OnlyTitles;
             }
             set
             {

@@ -2,7 +2,6 @@ namespace LorraTec.Utilities
 {
     using LorraTec.Database;
     using LorraTec.Database.Entities;
-    using LorraTec.Entities;
     using MoonPdfLib.MuPdf;
     using System;
     using System.Collections.Generic;
@@ -21,7 +20,6 @@ namespace LorraTec.Utilities
     using System.Xml;
 
     using Dapper;
-    using RtfWriter;
     using Ionic.Zip;
 
     /// <summary>

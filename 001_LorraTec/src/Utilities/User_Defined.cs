@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Documents;
-using RtfConverter;
 using System.Data.SqlClient;
 using System.Data.SQLite;
 using System.Data;
@@ -9,8 +8,6 @@ using System.Windows.Media;
 using System.IO;
 using System.Linq;
 using System.Text;
-using HEBREW;
-using HEBREW.ARABIC;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Lucene.Net.Index;
@@ -20,8 +17,7 @@ using Lucene.Net.Documents;
 using Lucene.Net.Analysis;
 using Lucene.Net.Analysis.Standard;
 using Lucene.Net.Store;
-using Lucene.Net.QueryParsers;
-using Version = Lucene.Net.Util.Version;
+using Lucene.Net.QueryParsers.Classic;
 using Dapper;
 using LorraTec.Database;
 using LorraTec.Database.Entities;
@@ -30,12 +26,26 @@ namespace LorraTec.Utilities
 {
     public class LuceneIndexer
     {       
+        /// <summary>
+        /// Stored, indexed and tokenized, with term vectors: the type of the text and bookname
+        /// fields.
+        /// </summary>
+        private static readonly FieldType TextWithTermVectors = new FieldType
+        {
+            IsStored = true,
+            IsIndexed = true,
+            IsTokenized = true,
+            StoreTermVectors = true
+        };
+
         public void CreateIndex(LorraTec.Database.Entities.Book book, IndexWriter indexWriter)
         {
             //
-            // Remove book's pages from the index
+            // Remove book's pages from the index. MJBN is indexed as a numeric long, so a term
+            // query on its text would match nothing; a one-value numeric range matches it.
             //
-            var query = new TermQuery(new Term("MJBN", book.MJBN));
+            var mjbn = long.Parse(book.MJBN);
+            var query = NumericRangeQuery.NewInt64Range("MJBN", mjbn, mjbn, true, true);
             indexWriter.DeleteDocuments(query);
 
             //
@@ -50,18 +60,16 @@ namespace LorraTec.Utilities
                 foreach (var bookPage in bookPages)
                 {
                     var doc = new Document();
-                    var pageField = new NumericField("page", Field.Store.YES, true);
-                    pageField.SetIntValue(bookPage.PageNo);
-                    // MJBN is indexed as a numeric long so the NumericRangeQuery.NewLongRange
+                    var pageField = new Int32Field("page", bookPage.PageNo, Field.Store.YES);
+                    // MJBN is indexed as a numeric long so the NumericRangeQuery.NewInt64Range
                     // built in CustomQueryParser matches it. Changing its type breaks book-scoped
                     // searches.
-                    var mjbnField = new NumericField("MJBN", Field.Store.YES, true);
-                    mjbnField.SetLongValue(bookPage.MJBN);
+                    var mjbnField = new Int64Field("MJBN", bookPage.MJBN, Field.Store.YES);
                     doc.Add(pageField);
                     doc.Add(mjbnField);
                     var PageContent = bookPage.Content;
-                    doc.Add(new Field("text", PageContent, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
-                    doc.Add(new Field("bookname", bookPage.BookName, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
+                    doc.Add(new Field("text", PageContent, TextWithTermVectors));
+                    doc.Add(new Field("bookname", bookPage.BookName, TextWithTermVectors));
                     indexWriter.AddDocument(doc);
 
                     // create document without ihrab
@@ -74,8 +82,8 @@ namespace LorraTec.Utilities
                         var filteredDoc = new Document();
                         filteredDoc.Add(pageField);
                         filteredDoc.Add(mjbnField);
-                        filteredDoc.Add(new Field("text", filterd, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
-                        filteredDoc.Add(new Field("bookname", bookPage.BookName, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
+                        filteredDoc.Add(new Field("text", filterd, TextWithTermVectors));
+                        filteredDoc.Add(new Field("bookname", bookPage.BookName, TextWithTermVectors));
                         indexWriter.AddDocument(filteredDoc);
                     }
                 }
@@ -147,7 +155,7 @@ namespace LorraTec.Utilities
             if (!System.IO.Directory.Exists(ApplicationProperties.Instance.IndexFolder))
                 return false;
             Lucene.Net.Store.Directory directory = FSDirectory.Open(ApplicationProperties.Instance.IndexFolder);
-            return IndexReader.IndexExists(directory);
+            return DirectoryReader.IndexExists(directory);
         }
 
         public List<SearchResult> ExecuteSearch(string searchQuery, SearchOptions searchOptions, int numberOfResults)
@@ -155,19 +163,20 @@ namespace LorraTec.Utilities
             Lucene.Net.Store.Directory directory = FSDirectory.Open(ApplicationProperties.Instance.IndexFolder);
             // Uses the same analyzer and version as CreateIndexWriter, so query terms are
             // tokenized the same way as indexed text.
-            StandardAnalyzer analyzer = new StandardAnalyzer(Version.LUCENE_30);
+            StandardAnalyzer analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_48);
 
-            var parser = new CustomQueryParser(Version.LUCENE_30, "", analyzer);
+            var parser = new CustomQueryParser(LuceneVersion.LUCENE_48, "", analyzer);
 
             var q = parser.Parse(searchQuery);
 
-            IndexSearcher searcher = new IndexSearcher(directory);
+            IndexReader reader = DirectoryReader.Open(directory);
+            IndexSearcher searcher = new IndexSearcher(reader);
             // Keeps at most numberOfResults of the highest-scoring hits. false means documents are
             // not collected in order.
             TopScoreDocCollector collector = TopScoreDocCollector.Create(numberOfResults, false);
             
             searcher.Search(q, collector);
-            ScoreDoc[] docs = collector.TopDocs().ScoreDocs;
+            ScoreDoc[] docs = collector.GetTopDocs().ScoreDocs;
 
             var searchResults = new List<SearchResult>();
 
@@ -197,10 +206,11 @@ namespace LorraTec.Utilities
 
             Lucene.Net.Store.Directory directory = FSDirectory.Open(ApplicationProperties.Instance.IndexFolder);
 
-            StandardAnalyzer analyzer = new StandardAnalyzer(Version.LUCENE_30);
-            // UNLIMITED puts no token cap on a field, so long pages are indexed in full. The
-            // caller owns the writer and must close it.
-            IndexWriter writer = new IndexWriter(directory, analyzer, IndexWriter.MaxFieldLength.UNLIMITED);
+            StandardAnalyzer analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_48);
+            // The config sets no token cap on a field, so long pages are indexed in full, and its
+            // CREATE_OR_APPEND mode adds to an existing index or creates a new one. The caller owns
+            // the writer and must dispose it.
+            IndexWriter writer = new IndexWriter(directory, new IndexWriterConfig(LuceneVersion.LUCENE_48, analyzer));
             return writer;            
         }
 
@@ -232,24 +242,25 @@ namespace LorraTec.Utilities
 
     public class CustomQueryParser : QueryParser
     {
-        public CustomQueryParser(Version matchVersion, string f, Analyzer a)
+        public CustomQueryParser(LuceneVersion matchVersion, string f, Analyzer a)
             : base(matchVersion, f, a)
         {
         }
 
         /// <summary>
         /// A plain text range over MJBN would not match the numeric terms, so MJBN ranges become
-        /// numeric long ranges. Both ends are always inclusive, whatever the parser passes, and
-        /// long.Parse throws on a non-numeric bound.
+        /// numeric long ranges. Both ends are always inclusive, whatever startInclusive and
+        /// endInclusive the parser passes, and long.Parse throws on a non-numeric bound. Other
+        /// fields get the parser's own term range.
         /// </summary>
-        protected override Query GetRangeQuery(string field, string part1, string part2, bool inclusive)
+        protected override Query GetRangeQuery(string field, string part1, string part2, bool startInclusive, bool endInclusive)
         {
             if ("MJBN".Equals(field))
             {
-                return NumericRangeQuery.NewLongRange(field, long.Parse(part1), long.Parse(part2), true, true);
+                return NumericRangeQuery.NewInt64Range(field, long.Parse(part1), long.Parse(part2), true, true);
             }
 
-            return base.GetRangeQuery(field, part1, part2, inclusive);
+            return base.GetRangeQuery(field, part1, part2, startInclusive, endInclusive);
         }
     }
 

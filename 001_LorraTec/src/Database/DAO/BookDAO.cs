@@ -530,8 +530,8 @@ namespace LorraTec.Database.DAO
             }
             else
             {
-                // AnyWordsMatch joins the word conditions with AND. Every other word mode uses OR.
-                string strLikeOrAnd = (searchOptions.SearchMatch == SearchMatch.AnyWordsMatch) ? "AND" : "OR";
+                // AllWords joins the word conditions with AND. Every other word mode uses OR.
+                string strLikeOrAnd = (searchOptions.SearchMatch == SearchMatch.AllWords) ? "AND" : "OR";
 
                 // Every word but the last gets a trailing connector. For three words with OR:
                 // "title like @Text0 OR title like @Text1 OR title like @Text2".
@@ -581,8 +581,8 @@ namespace LorraTec.Database.DAO
             }
             else
             {
-                // Same joining rule as the title search: AND for AnyWordsMatch, OR otherwise.
-                string strLikeOrAnd = (searchOptions.SearchMatch == SearchMatch.AnyWordsMatch) ? "AND" : "OR";
+                // Same joining rule as the title search: AND for AllWords, OR otherwise.
+                string strLikeOrAnd = (searchOptions.SearchMatch == SearchMatch.AllWords) ? "AND" : "OR";
 
                 for (int j = 0; j < query.Length - 1; j++)
                 {

@@ -2,6 +2,7 @@ using Dapper;
 using LorraTec.Database.Entities;
 using System.Collections.Generic;
 using System.Linq;
+using LorraTec.Enums;
 
 namespace LorraTec.Database.DAO
 {
@@ -14,10 +15,10 @@ namespace LorraTec.Database.DAO
             foreach(var download in downloads)
             {
                 // Removes any earlier row for the same MJBN and BookType, so a book and type is
-                // listed once and a re-added download restarts as NotStarted.
+                // listed once and a re-added download restarts as ADD.
                 Delete(download);
 
-                download.Status = DownloadStatus.NotStarted;
+                download.DownloadStatus = DownloadStatus.ADD;
 
                 download.DownloadID = DBHelper.DBConnection.Query<long>(
 			   @"insert into downloads (MJBN, Version, Name, Category, Action, PDF, Status, BookType, CurrentBytes, TotalBytes)
@@ -31,7 +32,7 @@ namespace LorraTec.Database.DAO
         }
 
         /// <summary>
-        /// Ignored books are kept as rows with status Ignored. ReadAll then skips them, and the NOT
+        /// Ignored books are kept as rows with status IGNORE. ReadAll then skips them, and the NOT
         /// IN Downloads check keeps them out of GetAvailableBooks.
         /// </summary>
         public void IgnoreDownload(IList<Download> downloads)
@@ -39,7 +40,7 @@ namespace LorraTec.Database.DAO
             var transaction = DBHelper.DBConnection.BeginTransaction();
             foreach (var download in downloads)
             {
-                download.Status = DownloadStatus.Ignored;
+                download.DownloadStatus = DownloadStatus.IGNORE;
                 DBHelper.DBConnection.Execute(
                        @"insert into downloads (MJBN, Version, Name, Category, Action, PDF, Status, BookType) 
                         values(@MJBN, @Version, @Name, @Category, @Action, @PDF, @Status, @BookType)", download, transaction);
@@ -87,13 +88,13 @@ namespace LorraTec.Database.DAO
         {
             // The status number comes from the enum, not from input.
             return DBHelper.DBConnection.Query<Download>(string.Format(
-                @"select * from downloads where Status <> {0} order by SortKey", (int)DownloadStatus.Ignored)).ToList();
+                @"select * from downloads where Status <> {0} order by SortKey", (int)DownloadStatus.IGNORE)).ToList();
         }
 
         public IList<Download> GetIgnoredBooks()
         {
             return DBHelper.DBConnection.Query<Download>(string.Format(
-                @"select * from downloads where Status = {0} order by SortKey", (int)DownloadStatus.Ignored)).ToList();
+                @"select * from downloads where Status = {0} order by SortKey", (int)DownloadStatus.IGNORE)).ToList();
         }
 	}
 }

@@ -1,0 +1,30 @@
+using LorraTec.Database.Entities;
+using Xunit;
+
+namespace LorraTec.Tests.Database.Entities
+{
+    public class DownloadTests
+    {
+        /// <summary>
+        /// DownloadsDialog checks a category node to select all its books: the value must reach
+        /// grandchildren too, in both directions.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void IsCheckedReachesEveryDescendant(bool value)
+        {
+            var root = new Download();
+            var child = new Download();
+            var grandchild = new Download();
+            root.Children.Add(child);
+            child.Children.Add(grandchild);
+            child.IsChecked = !value;
+
+            root.IsChecked = value;
+
+            Assert.Equal(value, child.IsChecked);
+            Assert.Equal(value, grandchild.IsChecked);
+        }
+    }
+}
