@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -33,7 +32,7 @@ namespace LorraTec
         /// The hidden root whose children are the titles shown in the titles tree.
         /// </summary>
         BookTitle titlesRoot;
-        ObservableCollection<Download> downloads;
+        PreviewPage previewPage;
         #endregion Variables
 
         #region Constructors
@@ -44,10 +43,12 @@ namespace LorraTec
 
             recentBookDAO = new RecentBookDAO();
             recentBooks = new ObservableCollection<RecentBook>();
-            downloads = new ObservableCollection<Download>();
             RefreshRecentBooks();
 
             LoadLibrary();
+            searchPanel.Initialize(this);
+            researchPanel.Initialize(this);
+            downloadsPanel.Initialize(this);
 
             startPage = new StartPage(this, recentBooks);
             documents.Items.Add(startPage);
@@ -78,7 +79,7 @@ namespace LorraTec
         /// Reads every category's children again. The categories are cached instances, so the tree
         /// shows the change.
         /// </summary>
-        private void RefreshLibrary()
+        public void RefreshLibrary()
         {
             foreach (Category category in new CategoryDAO().ReadAll().ToList())
             {
@@ -209,77 +210,72 @@ namespace LorraTec
             item.ResearchID = research.ResearchID;
             new ResearchItemDAO().Add(item);
             research.Items.Add(item);
+            researchPanel.ItemAdded(item);
         }
 
         /// <summary>
-        /// Puts the downloads into the download queue and starts each that has something to fetch.
+        /// Puts the downloads into the download queue, which starts them.
         /// </summary>
         public void AddDownload(IList<Download> downloads)
         {
-            foreach (Download download in downloads)
-            {
-                this.downloads.Add(download);
-                if (download.ShouldDownload)
-                    StartDownload(download);
-            }
+            downloadsPanel.AddDownload(downloads);
         }
 
         /// <summary>
-        /// Fetches a book's zip or a PDF into the temp folder, trying the PDF's other addresses
-        /// when one fails; a complete file is imported.
+        /// Shows the page in the preview document, the words of searchOptions highlighted.
         /// </summary>
-        private void StartDownload(Download download)
+        public void ShowPreview(Book book, int page, SearchOptions searchOptions)
         {
-            try
+            if (previewPage == null)
             {
-                Queue<string> urls = new Queue<string>(download.BookType == 1
-                    ? new[] { download.MJBURL }
-                    : new[] { download.PDFURL, download.PDFURL1, download.PDFURL2 });
-                string target = ApplicationProperties.Instance.TempFolder + (download.BookType == 1 ? download.MJB : download.PDF);
-
-                WebClient client = new WebClient();
-                MaktabaUtil.SetProxySettings(client);
-                client.DownloadProgressChanged += (sender, e) =>
-                {
-                    download.TotalBytes = e.TotalBytesToReceive;
-                    download.CurrentBytes = e.BytesReceived;
-                };
-                client.DownloadFileCompleted += (sender, e) =>
-                {
-                    if (e.Cancelled)
-                        return;
-                    if (e.Error != null)
-                    {
-                        if (urls.Count > 0)
-                            client.DownloadFileAsync(new Uri(urls.Dequeue()), target);
-                        else
-                            download.Error = e.Error.Message;
-                        return;
-                    }
-                    try
-                    {
-                        // Importing ends with FINISH, which takes the download off the stored queue.
-                        download.DownloadStatus = DownloadStatus.IMPORT;
-                        RefreshLibrary();
-                    }
-                    catch (Exception ex)
-                    {
-                        download.Error = ex.Message;
-                    }
-                };
-
-                download.Error = "";
-                download.DownloadStatus = DownloadStatus.DOWNLOAD;
-                client.DownloadFileAsync(new Uri(urls.Dequeue()), target);
+                previewPage = new PreviewPage(this);
+                previewPage.Title = MaktabaUtil.GetString("preview");
             }
-            catch (Exception ex)
-            {
-                download.Error = ex.Message;
-            }
+            if (!documents.Items.Contains(previewPage))
+                documents.Items.Add(previewPage);
+            documents.SelectedItem = previewPage;
+            previewPage.Preview(book, page, searchOptions);
+            previewPage.HighlightWords(searchOptions);
         }
         #endregion Methods
 
         #region Events
+        /// <summary>
+        /// The checks for new books and for a new program version run once the window shows.
+        /// </summary>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (ApplicationProperties.Instance.CheckForLiveUpdate)
+                downloadsPanel.CheckBookUpdates(false);
+        }
+
+        private void BuildIndex_Click(object sender, RoutedEventArgs e)
+        {
+            searchPanel.BuildIndex();
+        }
+
+        private void CheckBookUpdates_Click(object sender, RoutedEventArgs e)
+        {
+            downloadsPanel.CheckBookUpdates(true);
+        }
+
+        private void IgnoredBooks_Click(object sender, RoutedEventArgs e)
+        {
+            downloadsPanel.ShowIgnoredBooks();
+        }
+
+        private void CheckProgramUpdate_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void Settings_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void About_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             // Closing each viewer stores its book and page among the recent books.
