@@ -26,17 +26,25 @@ namespace LorraTec
             // Registered before the first connection opens, so every connection has it.
             SQLiteFunction.RegisterFunction(typeof(RemoveIhrab));
 
-            Directory.CreateDirectory(ApplicationProperties.Instance.BooksFolder);
-            Directory.CreateDirectory(ApplicationProperties.Instance.PDFFolder);
-            Directory.CreateDirectory(ApplicationProperties.Instance.TempFolder);
-            Directory.CreateDirectory(ApplicationProperties.Instance.IndexFolder);
-            Directory.CreateDirectory("Thumbnails");
+            CreateFolders();
 
             MainWindow mainWindow = new MainWindow();
             this.MainWindow = mainWindow;
             mainWindow.Show();
 
             Splasher.CloseSplash();
+        }
+
+        /// <summary>
+        /// Creates the folders the settings name, and Thumbnails, where they are missing.
+        /// </summary>
+        public static void CreateFolders()
+        {
+            Directory.CreateDirectory(ApplicationProperties.Instance.BooksFolder);
+            Directory.CreateDirectory(ApplicationProperties.Instance.PDFFolder);
+            Directory.CreateDirectory(ApplicationProperties.Instance.TempFolder);
+            Directory.CreateDirectory(ApplicationProperties.Instance.IndexFolder);
+            Directory.CreateDirectory("Thumbnails");
         }
 
         private void Application_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)

@@ -13,6 +13,7 @@ using LorraTec.Database.Entities;
 using LorraTec.Dialogs;
 using LorraTec.Dockables;
 using LorraTec.Enums;
+using LorraTec.Properties;
 using LorraTec.Utilities;
 
 namespace LorraTec
@@ -68,11 +69,29 @@ namespace LorraTec
 
         #region Methods
         /// <summary>
-        /// Fills the library tree with the children of the root category.
+        /// Fills the library tree with the authors, or with the children of the root category.
         /// </summary>
         private void LoadLibrary()
         {
-            tvLibrary.ItemsSource = new CategoryDAO().Read(1).Items;
+            if (ApplicationProperties.OrganizeByAuthors)
+                tvLibrary.ItemsSource = new AuthorDAO().ReadAll();
+            else
+                tvLibrary.ItemsSource = new CategoryDAO().Read(1).Items;
+        }
+
+        /// <summary>
+        /// Reads a category's children again, or the whole tree when it shows authors.
+        /// </summary>
+        private void RefreshCategory(long categoryID)
+        {
+            if (ApplicationProperties.OrganizeByAuthors)
+            {
+                LoadLibrary();
+                return;
+            }
+            Category category = new CategoryDAO().Read(categoryID);
+            if (category != null)
+                category.Refresh();
         }
 
         /// <summary>
@@ -81,6 +100,11 @@ namespace LorraTec
         /// </summary>
         public void RefreshLibrary()
         {
+            if (ApplicationProperties.OrganizeByAuthors)
+            {
+                LoadLibrary();
+                return;
+            }
             foreach (Category category in new CategoryDAO().ReadAll().ToList())
             {
                 category.Refresh();
@@ -103,6 +127,120 @@ namespace LorraTec
         {
             titlesRoot = new BookTitle { MJBN = book.MJBN, TitleID = 0 };
             tvTitles.ItemsSource = titlesRoot.Items;
+        }
+
+        /// <summary>
+        /// Reads the open book's titles from the book again after a change.
+        /// </summary>
+        private void ReloadTitles()
+        {
+            string MJBN = titlesRoot.MJBN;
+            BookTitleCache.Remove(MJBN);
+            titlesRoot = new BookTitle { MJBN = MJBN, TitleID = 0 };
+            tvTitles.ItemsSource = titlesRoot.Items;
+            if (ActiveViewer != null)
+                SelectTitle(MJBN, ActiveViewer.CurrentPage);
+        }
+
+        /// <summary>
+        /// The category a library action works in: the selected category, the category of the
+        /// selected book, or the root category.
+        /// </summary>
+        private Category SelectedCategory
+        {
+            get
+            {
+                LibraryItem item = tvLibrary.SelectedItem as LibraryItem;
+                if (item is Category)
+                    return (Category)item;
+                return new CategoryDAO().Read(item is Book ? item.CategoryID : 1);
+            }
+        }
+
+        private bool Confirm(string messageKey, string name)
+        {
+            return MessageBox.Show(string.Format(MaktabaUtil.GetString(messageKey), name), MaktabaUtil.GetString("lorraTec"), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
+        }
+
+        /// <summary>
+        /// Asks for a name with InputDialog; null when cancelled or left empty.
+        /// </summary>
+        private string AskName(string titleKey, string defaultText)
+        {
+            InputDialog dialog = new InputDialog(MaktabaUtil.GetString(titleKey), MaktabaUtil.GetString("name"), defaultText);
+            dialog.Owner = this;
+            if (dialog.ShowDialog() != true || string.IsNullOrWhiteSpace(dialog.InputText))
+                return null;
+            return dialog.InputText.Trim();
+        }
+
+        /// <summary>
+        /// Lists the book under another category too, as another row of the same book.
+        /// </summary>
+        private void CopyBook(Book book, long categoryID)
+        {
+            Book copy = new Book();
+            copy.MJBN = book.MJBN;
+            copy.Name = book.Name;
+            copy.Version = book.Version;
+            copy.PDF = book.PDF;
+            copy.Language = book.Language;
+            copy.SortKey = book.SortKey;
+            copy.AuthorID = book.AuthorID;
+            copy.Info = book.Info;
+            copy.CategoryID = categoryID;
+            new BookDAO().Add(copy);
+        }
+
+        /// <summary>
+        /// Makes a category of the same name under the parent, with the category's books and
+        /// subcategories copied into it.
+        /// </summary>
+        private void CopyCategory(Category category, long parentID)
+        {
+            Category copy = new Category();
+            copy.Name = category.Name;
+            copy.ParentID = parentID;
+            copy.Save();
+            foreach (Book book in category.Books)
+            {
+                CopyBook(book, copy.CategoryID);
+            }
+            foreach (Category child in category.ChildCategories)
+            {
+                CopyCategory(child, copy.CategoryID);
+            }
+        }
+
+        /// <summary>
+        /// Copies the book's file with its notes, and its PDF, into the folder; a file already
+        /// there is replaced only when overwrite.
+        /// </summary>
+        private void ExportBook(Book book, ExportBooksDialog dialog)
+        {
+            if (dialog.ExportMJB)
+            {
+                string target = Path.Combine(dialog.TargetPath, book.MJBN + ".mjb");
+                if (dialog.Overwrite || !File.Exists(target))
+                {
+                    if (dialog.ExportNotes)
+                    {
+                        BookDAO bookDAO = new BookDAO();
+                        foreach (Note note in new NoteDAO().ReadAll(book.MJBN))
+                        {
+                            bookDAO.UpdateNote(book, note.PageNo, note.Notes);
+                        }
+                    }
+                    File.Copy(ApplicationProperties.Instance.BooksFolder + book.MJBN + ".mjb", target, true);
+                }
+            }
+            string pdf = ApplicationProperties.Instance.PDFFolder + book.PDF;
+            if (dialog.ExportPDF && !string.IsNullOrEmpty(book.PDF) && File.Exists(pdf))
+            {
+                string target = Path.Combine(dialog.TargetPath, book.PDF);
+                if (dialog.Overwrite || !File.Exists(target))
+                    File.Copy(pdf, target, true);
+            }
         }
 
         /// <summary>
@@ -247,6 +385,12 @@ namespace LorraTec
         {
             if (ApplicationProperties.Instance.CheckForLiveUpdate)
                 downloadsPanel.CheckBookUpdates(false);
+
+            if (Settings.Default.CheckForProgramUpdates)
+            {
+                AutoUpdateDialog.ShowIfUpdateAvailable(Settings.Default, MaktabaUtil.GetMediaFireLink("MJSU.xml", "LiveUpdates", ""));
+                Settings.Default.Save();
+            }
         }
 
         private void BuildIndex_Click(object sender, RoutedEventArgs e)
@@ -266,14 +410,42 @@ namespace LorraTec
 
         private void CheckProgramUpdate_Click(object sender, RoutedEventArgs e)
         {
+            bool updated = AutoUpdateDialog.ShowIfUpdateAvailable(Settings.Default, MaktabaUtil.GetMediaFireLink("MJSU.xml", "LiveUpdates", ""));
+            Settings.Default.Save();
+
+            if (!updated)
+                MessageBox.Show(MaktabaUtil.GetString("updatedMsg"), "", MessageBoxButton.OK, MessageBoxImage.Information);
         }
 
+        /// <summary>
+        /// After OK the folders are created and a new language is applied to this window; the
+        /// windows already open keep theirs until the next start.
+        /// </summary>
         private void Settings_Click(object sender, RoutedEventArgs e)
         {
+            string language = ApplicationProperties.Instance.Language;
+            SettingDialog dialog = new SettingDialog();
+            dialog.Owner = this;
+            bool? result = dialog.ShowDialog();
+
+            if (dialog.RecentCleared)
+                RefreshRecentBooks();
+            if (result != true)
+                return;
+
+            App.CreateFolders();
+            if (language != ApplicationProperties.Instance.Language)
+            {
+                MaktabaUtil.InitLanguage(this.Resources);
+                MessageBox.Show(MaktabaUtil.GetString("languageNextStart"), MaktabaUtil.GetString("information"), MessageBoxButton.OK, MessageBoxImage.Information);
+            }
         }
 
         private void About_Click(object sender, RoutedEventArgs e)
         {
+            AboutDialog dialog = new AboutDialog();
+            dialog.Owner = this;
+            dialog.ShowDialog();
         }
 
         private void Window_Closing(object sender, CancelEventArgs e)
@@ -397,5 +569,354 @@ namespace LorraTec
             (documents.SelectedItem as Viewer).Close();
         }
         #endregion Events
+
+        #region Library
+        /// <summary>
+        /// A right click selects the node under the mouse, so its context menu acts on it.
+        /// </summary>
+        private void Tree_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            TreeViewItem item = MyVisualTreeHelper.FindParent<TreeViewItem>(e.OriginalSource as DependencyObject);
+            if (item != null)
+            {
+                item.IsSelected = true;
+                item.Focus();
+            }
+        }
+
+        private void OrganizeByAuthors_Click(object sender, RoutedEventArgs e)
+        {
+            ApplicationProperties.OrganizeByAuthors = (sender as MenuItem).IsChecked;
+            LoadLibrary();
+        }
+
+        private void FindBook_Click(object sender, RoutedEventArgs e)
+        {
+            FindBookDialog dialog = new FindBookDialog();
+            dialog.Owner = this;
+            if (dialog.ShowDialog() == true && dialog.SelectedBook != null)
+                OpenBook(dialog.SelectedBook, 1, null);
+        }
+
+        private void OpenBook_Click(object sender, RoutedEventArgs e)
+        {
+            tvLibrary_MouseDoubleClick(sender, null);
+        }
+
+        private void PreviewBook_Click(object sender, RoutedEventArgs e)
+        {
+            Book book = tvLibrary.SelectedItem as Book;
+            if (book == null)
+                return;
+            BookPreview preview = new BookPreview(book.MJBN);
+            preview.Owner = this;
+            preview.ShowDialog();
+        }
+
+        private void EditBookInfo_Click(object sender, RoutedEventArgs e)
+        {
+            Book book = tvLibrary.SelectedItem as Book;
+            if (book == null)
+                return;
+            EditBookInfoDialog dialog = new EditBookInfoDialog(book, new BookDAO());
+            dialog.Owner = this;
+            if (dialog.ShowDialog() == true)
+                RefreshCategory(book.CategoryID);
+        }
+
+        private void NewCategory_Click(object sender, RoutedEventArgs e)
+        {
+            Category parent = SelectedCategory;
+            string name = AskName("newCategory", "");
+            if (name == null)
+                return;
+            Category category = new Category();
+            category.Name = name;
+            category.ParentID = parent.CategoryID;
+            category.Save();
+            RefreshCategory(parent.CategoryID);
+        }
+
+        private void RenameCategory_Click(object sender, RoutedEventArgs e)
+        {
+            Category category = tvLibrary.SelectedItem as Category;
+            if (category == null)
+                return;
+            string name = AskName("renameCategory", category.Name);
+            if (name == null)
+                return;
+            category.Name = name;
+            category.Save();
+            RefreshCategory(category.ParentID);
+        }
+
+        private void DeleteCategory_Click(object sender, RoutedEventArgs e)
+        {
+            Category category = tvLibrary.SelectedItem as Category;
+            if (category == null || !Confirm("deleteCategoryMsg", category.Name))
+                return;
+            new CategoryDAO().Delete(category.CategoryID);
+            RefreshCategory(category.ParentID);
+        }
+
+        private void Cut_Click(object sender, RoutedEventArgs e)
+        {
+            MyClipboard.Data = tvLibrary.SelectedItem as LibraryItem;
+            MyClipboard.Action = ClipboardAction.Cut;
+        }
+
+        private void Copy_Click(object sender, RoutedEventArgs e)
+        {
+            MyClipboard.Data = tvLibrary.SelectedItem as LibraryItem;
+            MyClipboard.Action = ClipboardAction.Copy;
+        }
+
+        /// <summary>
+        /// Puts the cut or copied book or category into the selected category: cut moves it, copy
+        /// lists a book there too and copies a category with its books.
+        /// </summary>
+        private void Paste_Click(object sender, RoutedEventArgs e)
+        {
+            Category target = SelectedCategory;
+            Book book = MyClipboard.Data as Book;
+            Category category = MyClipboard.Data as Category;
+            if (book != null)
+            {
+                long oldCategoryID = book.CategoryID;
+                if (MyClipboard.Action == ClipboardAction.Cut)
+                {
+                    book.CategoryID = target.CategoryID;
+                    book.Save();
+                    RefreshCategory(oldCategoryID);
+                }
+                else
+                {
+                    CopyBook(book, target.CategoryID);
+                }
+            }
+            else if (category != null)
+            {
+                // A category cannot go into itself or below itself.
+                for (Category c = target; c != null; c = new CategoryDAO().Read(c.ParentID))
+                {
+                    if (c.CategoryID == category.CategoryID)
+                        return;
+                }
+                long oldParentID = category.ParentID;
+                if (MyClipboard.Action == ClipboardAction.Cut)
+                {
+                    category.ParentID = target.CategoryID;
+                    category.Save();
+                    RefreshCategory(oldParentID);
+                }
+                else
+                {
+                    CopyCategory(category, target.CategoryID);
+                }
+            }
+            else
+            {
+                return;
+            }
+            if (MyClipboard.Action == ClipboardAction.Cut)
+                MyClipboard.Data = null;
+            RefreshCategory(target.CategoryID);
+        }
+
+        private void DeleteBook_Click(object sender, RoutedEventArgs e)
+        {
+            Book book = tvLibrary.SelectedItem as Book;
+            if (book == null || !Confirm("deleteBookMsg", book.Name))
+                return;
+            new BookDAO().Delete(book);
+            RefreshCategory(book.CategoryID);
+            RefreshRecentBooks();
+        }
+
+        private void DeleteBookWithPDF_Click(object sender, RoutedEventArgs e)
+        {
+            Book book = tvLibrary.SelectedItem as Book;
+            if (book == null || !Confirm("deleteBookWithPDFMsg", book.Name))
+                return;
+            new BookDAO().DeleteWithPDF(book);
+            RefreshCategory(book.CategoryID);
+            RefreshRecentBooks();
+        }
+
+        /// <summary>
+        /// Imports every book file of a folder, and of its subfolders when asked; a file that fails
+        /// is reported with its error and the rest go on.
+        /// </summary>
+        private void ImportBooks_Click(object sender, RoutedEventArgs e)
+        {
+            ImportBooksDialog dialog = new ImportBooksDialog();
+            dialog.Owner = this;
+            if (dialog.ShowDialog() != true)
+                return;
+
+            string[] files = Directory.GetFiles(dialog.FolderPath, "*.mjb", dialog.SubFolders ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
+            List<string> errors = new List<string>();
+            ProgressDialog.Execute(this, MaktabaUtil.GetString("importBooks"), (bw, we) =>
+            {
+                BookDAO bookDAO = new BookDAO();
+                for (int i = 0; i < files.Length; i++)
+                {
+                    if (ProgressDialog.ReportWithCancellationCheck(bw, we, i * 100 / files.Length, MaktabaUtil.GetString("importBookStatus"), i + 1, files.Length, Path.GetFileName(files[i])))
+                        return;
+                    try
+                    {
+                        bookDAO.ImportBook(files[i]);
+                    }
+                    catch (Exception ex)
+                    {
+                        errors.Add(Path.GetFileName(files[i]) + ": " + ex.Message);
+                    }
+                }
+            }, new ProgressDialogSettings(true, true, false));
+
+            RefreshLibrary();
+            if (errors.Count > 0)
+                MessageBox.Show(string.Join(Environment.NewLine, errors), MaktabaUtil.GetString("error"), MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+
+        private void ImportBook_Click(object sender, RoutedEventArgs e)
+        {
+            FileSelectionDialog dialog = new FileSelectionDialog(MaktabaUtil.GetString("selectBookFile"), "MJB (*.mjb)|*.mjb");
+            dialog.Owner = this;
+            if (dialog.ShowDialog() != true)
+                return;
+            try
+            {
+                new BookDAO().ImportBook(dialog.SelectedFile);
+                RefreshLibrary();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(Path.GetFileName(dialog.SelectedFile) + ": " + ex.Message, MaktabaUtil.GetString("error"), MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+        }
+
+        /// <summary>
+        /// Exports the selected book, or every book of the selected category.
+        /// </summary>
+        private void ExportBooks_Click(object sender, RoutedEventArgs e)
+        {
+            Book selectedBook = tvLibrary.SelectedItem as Book;
+            IList<Book> books = selectedBook != null ? new List<Book> { selectedBook } : SelectedCategory.Books;
+
+            ExportBooksDialog dialog = new ExportBooksDialog();
+            dialog.Owner = this;
+            if (dialog.ShowDialog() != true)
+                return;
+            try
+            {
+                Directory.CreateDirectory(dialog.TargetPath);
+                foreach (Book book in books)
+                {
+                    ExportBook(book, dialog);
+                }
+                MessageBox.Show(string.Format(MaktabaUtil.GetString("exportDone"), dialog.TargetPath), MaktabaUtil.GetString("information"), MessageBoxButton.OK, MessageBoxImage.Information);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, MaktabaUtil.GetString("error"), MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+        }
+        #endregion Library
+
+        #region Titles
+        /// <summary>
+        /// Adds a title for the current page under the selected title, among its children in page
+        /// order.
+        /// </summary>
+        private void AddTitle_Click(object sender, RoutedEventArgs e)
+        {
+            if (ActiveViewer == null)
+                return;
+            BookTitle parent = (tvTitles.SelectedItem as BookTitle) ?? titlesRoot;
+            string name = AskName("addTitle", "");
+            if (name == null)
+                return;
+
+            string MJBN = ActiveViewer.Book.MJBN;
+            BookTitle next = parent.Items.Where(t => t.PageNo > ActiveViewer.CurrentPage).FirstOrDefault();
+            BookTitle title = new BookTitle();
+            title.MJBN = MJBN;
+            title.ParentID = parent.TitleID;
+            title.Title = name;
+            title.PageNo = ActiveViewer.CurrentPage;
+            title.SortKey = next != null ? next.SortKey : (parent.Items.Count == 0 ? 0 : parent.Items.Max(t => t.SortKey) + 1);
+
+            BookTitleDAO bookTitleDAO = new BookTitleDAO();
+            bookTitleDAO.IncrementSortKey(title.SortKey, title.ParentID, MJBN);
+            bookTitleDAO.Add(title, MJBN);
+            bookTitleDAO.Update(title, MJBN);
+            ReloadTitles();
+        }
+
+        private void RenameTitle_Click(object sender, RoutedEventArgs e)
+        {
+            BookTitle title = tvTitles.SelectedItem as BookTitle;
+            if (title == null)
+                return;
+            string name = AskName("renameTitle", title.Title);
+            if (name == null)
+                return;
+            title.Title = name;
+            new BookTitleDAO().Update(title, title.MJBN);
+            ReloadTitles();
+        }
+
+        private void DeleteTitle_Click(object sender, RoutedEventArgs e)
+        {
+            BookTitle title = tvTitles.SelectedItem as BookTitle;
+            if (title == null || !Confirm("deleteTitleMsg", title.Title))
+                return;
+            BookTitleDAO bookTitleDAO = new BookTitleDAO();
+            bookTitleDAO.Delete(title.TitleID, title.MJBN);
+            bookTitleDAO.DecrementSortKey(title.SortKey, title.ParentID, title.MJBN);
+            ReloadTitles();
+        }
+
+        private void ExpandAll_Click(object sender, RoutedEventArgs e)
+        {
+            if (titlesRoot != null)
+                titlesRoot.ExpandAll();
+        }
+
+        private void CollapseAll_Click(object sender, RoutedEventArgs e)
+        {
+            if (titlesRoot != null)
+                titlesRoot.CollapseAll();
+        }
+        #endregion Titles
+
+        /// <summary>
+        /// Exports pages of the open book: their text into a document, or their PDF pages into a
+        /// zip.
+        /// </summary>
+        private void ExportPages_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            MJDocumentViewer viewer = ActiveViewer;
+            ExportBookPages dialog = new ExportBookPages(1, viewer.PageCount, viewer.CurrentPage);
+            dialog.Owner = this;
+            if (dialog.ShowDialog() != true)
+                return;
+
+            var ranges = new[] { (viewer.Book, dialog.ExportCompleteBook ? 1 : dialog.StartPage, dialog.ExportCompleteBook ? viewer.PageCount : dialog.EndPage) };
+            try
+            {
+                if (dialog.RTFExport)
+                    PageExporter.ExportRTF(dialog.FilePath, ranges, dialog.ExportNotes, dialog.StartNewPage);
+                else
+                    PageExporter.ExportPDFPages(dialog.FilePath, ranges);
+                MessageBox.Show(string.Format(MaktabaUtil.GetString("exportDone"), dialog.FilePath), MaktabaUtil.GetString("information"), MessageBoxButton.OK, MessageBoxImage.Information);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, MaktabaUtil.GetString("error"), MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+        }
+
     }
 }

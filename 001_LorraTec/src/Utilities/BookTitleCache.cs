@@ -27,5 +27,13 @@ namespace LorraTec.Utilities
             }
             return bookTitles.Where(t => t.ParentID == parent.TitleID).OrderBy(t => t.SortKey).ToList();
         }
+
+        /// <summary>
+        /// Forgets a book's titles, so the next read takes them from the book again.
+        /// </summary>
+        public static void Remove(string MJBN)
+        {
+            titles.Remove(MJBN);
+        }
     }
 }

@@ -98,7 +98,9 @@ namespace LorraTec.Utilities
             {
                 q.Append("text:" + searchOptions.SearchText);
             }
-            else if (searchOptions.SearchMatch == LorraTec.Enums.SearchMatch.AllWords)
+            // Words in order are searched as all words: the query has no clause for their order.
+            else if (searchOptions.SearchMatch == LorraTec.Enums.SearchMatch.AllWords ||
+                     searchOptions.SearchMatch == LorraTec.Enums.SearchMatch.OrderMatch)
             {
                 var splittedWords = searchOptions.SearchText.Split(' ');
                 // Joins every word but the last with AND. Example: "a b" gives "text:a AND

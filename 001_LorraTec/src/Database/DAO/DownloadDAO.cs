@@ -91,6 +91,15 @@ namespace LorraTec.Database.DAO
                 @"select * from downloads where Status <> {0} order by SortKey", (int)DownloadStatus.IGNORE)).ToList();
         }
 
+        /// <summary>
+        /// True when a book list of that name has already been added to TempDownloads.
+        /// </summary>
+        public bool HasBookUpdate(string updateText)
+        {
+            return DBHelper.DBConnection.Query<long>(
+                "select count(*) from BookUpdates where UpdateText=@UpdateText", new { UpdateText = updateText }).First() > 0;
+        }
+
         public IList<Download> GetIgnoredBooks()
         {
             return DBHelper.DBConnection.Query<Download>(string.Format(

@@ -221,13 +221,14 @@ namespace LorraTec.Database.Entities
         }
 
         /// <summary>
-        /// Integer form of DownloadStatus for the Status column. Setting it goes through the
-        /// DownloadStatus setter.
+        /// Integer form of DownloadStatus for the Status column. Setting it, as reading a row
+        /// does, only stores the value: the DownloadStatus setter's side effects would run on a
+        /// half-read row.
         /// </summary>
         public int Status
         {
             get { return (int)DownloadStatus; }
-            set { DownloadStatus = (DownloadStatus)value; }
+            set { status = (DownloadStatus)value; }
         }
 
         public string BookTypeLabel

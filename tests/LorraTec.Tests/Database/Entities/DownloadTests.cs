@@ -1,4 +1,5 @@
 using LorraTec.Database.Entities;
+using LorraTec.Enums;
 using Xunit;
 
 namespace LorraTec.Tests.Database.Entities
@@ -25,6 +26,18 @@ namespace LorraTec.Tests.Database.Entities
 
             Assert.Equal(value, child.IsChecked);
             Assert.Equal(value, grandchild.IsChecked);
+        }
+
+        /// <summary>
+        /// Reading the stored queue sets Status first of a row's columns; a paused row must come
+        /// back paused without being written back half read.
+        /// </summary>
+        [Fact]
+        public void SettingStatusAsARowIsReadStoresNothing()
+        {
+            var download = new Download { Status = (int)DownloadStatus.PAUSE };
+
+            Assert.Equal(DownloadStatus.PAUSE, download.DownloadStatus);
         }
     }
 }
