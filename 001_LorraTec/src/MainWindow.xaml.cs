@@ -34,6 +34,10 @@ namespace LorraTec
         /// </summary>
         BookTitle titlesRoot;
         PreviewPage previewPage;
+        /// <summary>
+        /// True while a right click selects a tree node.
+        /// </summary>
+        bool rightClickSelecting;
         #endregion Variables
 
         #region Constructors
@@ -313,7 +317,8 @@ namespace LorraTec
 
         /// <summary>
         /// Selects the title of the page in the titles tree, with its parents expanded, when the
-        /// tree shows that book.
+        /// tree shows that book. On a page without a title no title stays selected, so a click on
+        /// the last one goes back to its page.
         /// </summary>
         public void SelectTitle(string MJBN, int page)
         {
@@ -322,7 +327,12 @@ namespace LorraTec
 
             BookTitle title = titlesRoot.FindTitle(page);
             if (title == null)
+            {
+                BookTitle selected = tvTitles.SelectedItem as BookTitle;
+                if (selected != null)
+                    selected.IsSelected = false;
                 return;
+            }
 
             for (BookTitle parent = title.Parent; parent != null; parent = parent.Parent)
             {
@@ -439,6 +449,8 @@ namespace LorraTec
                 MaktabaUtil.InitLanguage(this.Resources);
                 MessageBox.Show(MaktabaUtil.GetString("languageNextStart"), MaktabaUtil.GetString("information"), MessageBoxButton.OK, MessageBoxImage.Information);
             }
+            // Tagged passages take their fonts and colours when a page is formatted.
+            ReloadBookViewers();
         }
 
         private void About_Click(object sender, RoutedEventArgs e)
@@ -501,7 +513,7 @@ namespace LorraTec
         private void tvTitles_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
             BookTitle title = e.NewValue as BookTitle;
-            if (title != null && ActiveViewer != null && ActiveViewer.CurrentPage != title.PageNo)
+            if (title != null && !rightClickSelecting && ActiveViewer != null && ActiveViewer.CurrentPage != title.PageNo)
                 ActiveViewer.CurrentPage = title.PageNo;
         }
 
@@ -511,6 +523,14 @@ namespace LorraTec
         private void ShowIhrab_Click(object sender, RoutedEventArgs e)
         {
             ApplicationProperties.ShowIhrab = mnuShowIhrab.IsChecked;
+            ReloadBookViewers();
+        }
+
+        /// <summary>
+        /// Formats the pages of the open Unicode viewers again.
+        /// </summary>
+        private void ReloadBookViewers()
+        {
             foreach (BookViewer viewer in documents.Items.OfType<BookViewer>())
             {
                 viewer.CurrentPage = viewer.CurrentPage;
@@ -572,14 +592,17 @@ namespace LorraTec
 
         #region Library
         /// <summary>
-        /// A right click selects the node under the mouse, so its context menu acts on it.
+        /// A right click selects the node under the mouse, so its context menu acts on it. That
+        /// selection does not move the viewer to a title's page.
         /// </summary>
         private void Tree_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             TreeViewItem item = MyVisualTreeHelper.FindParent<TreeViewItem>(e.OriginalSource as DependencyObject);
             if (item != null)
             {
+                rightClickSelecting = true;
                 item.IsSelected = true;
+                rightClickSelecting = false;
                 item.Focus();
             }
         }
@@ -655,8 +678,9 @@ namespace LorraTec
             Category category = tvLibrary.SelectedItem as Category;
             if (category == null || !Confirm("deleteCategoryMsg", category.Name))
                 return;
+            // Its books may be listed in other categories too.
             new CategoryDAO().Delete(category.CategoryID);
-            RefreshCategory(category.ParentID);
+            RefreshLibrary();
         }
 
         private void Cut_Click(object sender, RoutedEventArgs e)
@@ -728,8 +752,9 @@ namespace LorraTec
             Book book = tvLibrary.SelectedItem as Book;
             if (book == null || !Confirm("deleteBookMsg", book.Name))
                 return;
+            // Every category the book is listed in loses it.
             new BookDAO().Delete(book);
-            RefreshCategory(book.CategoryID);
+            RefreshLibrary();
             RefreshRecentBooks();
         }
 
@@ -739,7 +764,7 @@ namespace LorraTec
             if (book == null || !Confirm("deleteBookWithPDFMsg", book.Name))
                 return;
             new BookDAO().DeleteWithPDF(book);
-            RefreshCategory(book.CategoryID);
+            RefreshLibrary();
             RefreshRecentBooks();
         }
 
@@ -802,7 +827,9 @@ namespace LorraTec
         private void ExportBooks_Click(object sender, RoutedEventArgs e)
         {
             Book selectedBook = tvLibrary.SelectedItem as Book;
-            IList<Book> books = selectedBook != null ? new List<Book> { selectedBook } : SelectedCategory.Books;
+            Author selectedAuthor = tvLibrary.SelectedItem as Author;
+            IList<Book> books = selectedBook != null ? new List<Book> { selectedBook }
+                : selectedAuthor != null ? new AuthorDAO().GetBooksForAuthor(selectedAuthor.AuthorID) : SelectedCategory.Books;
 
             ExportBooksDialog dialog = new ExportBooksDialog();
             dialog.Owner = this;

@@ -23,11 +23,6 @@ namespace MoonPdfLib.MuPdf
         /// <returns>The rendered page. The caller disposes it.</returns>
         public static Bitmap ExtractPage(string file, int page, float zoom)
         {
-            if (page < 1)
-            {
-                throw new ArgumentOutOfRangeException("page", "The first page is 1.");
-            }
-
             int dpi = Math.Max(1, (int)Math.Round(72 * zoom));
             var options = new RenderOptions(Dpi: dpi);
 

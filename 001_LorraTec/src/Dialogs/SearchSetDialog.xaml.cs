@@ -30,7 +30,8 @@ namespace LorraTec.Dialogs
             MaktabaUtil.InitLanguage(this.Resources);
 
             this.mode = mode;
-            books = new SearchSetItemDAO().ReadAll(0);
+            // A book listed in several categories is listed, and stored, once.
+            books = new SearchSetItemDAO().ReadAll(0).GroupBy(b => b.MJBN).Select(g => g.First()).ToList();
             lbBooks.ItemsSource = books;
 
             if (mode == SearchSetDialogMode.Save)
@@ -112,11 +113,6 @@ namespace LorraTec.Dialogs
             }
             else
             {
-                if (checkedBooks.Count == 0)
-                {
-                    MessageBox.Show(MaktabaUtil.GetString("noBooksSelected"), MaktabaUtil.GetString("information"), MessageBoxButton.OK, MessageBoxImage.Information);
-                    return;
-                }
                 InputDialog input = new InputDialog(MaktabaUtil.GetString("saveSearchSet"), MaktabaUtil.GetString("searchSetName"), "");
                 input.Owner = this;
                 if (input.ShowDialog() != true || input.InputText.Trim().Length == 0)

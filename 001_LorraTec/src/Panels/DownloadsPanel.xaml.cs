@@ -46,15 +46,13 @@ namespace LorraTec.Panels
 
         #region Methods
         /// <summary>
-        /// Brings back the stored queue, ready to start. A transfer cut by a restart comes back paused.
+        /// Brings back the stored queue, ready to start.
         /// </summary>
         public void Initialize(MainWindow mainWindow)
         {
             this.mainWindow = mainWindow;
             foreach (Download download in downloadDAO.ReadAll())
             {
-                if (download.DownloadStatus != DownloadStatus.ADD)
-                    download.DownloadStatus = DownloadStatus.PAUSE;
                 Enqueue(download);
             }
         }
@@ -77,12 +75,8 @@ namespace LorraTec.Panels
                 MaktabaUtil.Download(url, file);
                 if (!File.Exists(file) || new FileInfo(file).Length == 0)
                     return;
-                if (Path.GetExtension(file).Equals(".zip", StringComparison.OrdinalIgnoreCase))
-                {
-                    MaktabaUtil.Unzip(file, tempFolder);
-                    file = tempFolder + Path.GetFileNameWithoutExtension(BookUpdatesFile) + ".db";
-                }
-                e.Result = file;
+                MaktabaUtil.Unzip(file, tempFolder);
+                e.Result = tempFolder + Path.GetFileNameWithoutExtension(BookUpdatesFile) + ".db";
             };
             worker.RunWorkerCompleted += (sender, e) =>
             {
@@ -95,8 +89,9 @@ namespace LorraTec.Panels
                                 MaktabaUtil.GetString("error"), MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
-                    if (!downloadDAO.HasBookUpdate(BookUpdatesFile))
-                        MaktabaUtil.AddBookUpdate((string)e.Result, BookUpdatesFile);
+                    // Each list fetched replaces the one before.
+                    downloadDAO.DeleteTempDownloads();
+                    MaktabaUtil.AddBookUpdate((string)e.Result, BookUpdatesFile);
 
                     IList<Download> books = downloadDAO.GetAvailableBooks();
                     if (books.Count > 0)
@@ -152,7 +147,8 @@ namespace LorraTec.Panels
 
         /// <summary>
         /// Fetches a book's zip or a PDF into the temp folder, trying the PDF's other addresses
-        /// when one fails; a complete file is imported.
+        /// when one fails; a complete file is imported. A failed download is paused, to be started
+        /// again.
         /// </summary>
         private void StartDownload(Download download)
         {
@@ -187,6 +183,7 @@ namespace LorraTec.Panels
                     if (e.Error != null)
                     {
                         download.Error = e.Error.Message;
+                        download.DownloadStatus = DownloadStatus.PAUSE;
                         return;
                     }
                     try
@@ -198,6 +195,7 @@ namespace LorraTec.Panels
                     catch (Exception ex)
                     {
                         download.Error = ex.Message;
+                        download.DownloadStatus = DownloadStatus.PAUSE;
                     }
                 };
 
@@ -209,6 +207,7 @@ namespace LorraTec.Panels
             catch (Exception ex)
             {
                 download.Error = ex.Message;
+                download.DownloadStatus = DownloadStatus.PAUSE;
             }
         }
 

@@ -205,8 +205,7 @@ namespace LorraTec.Panels
         }
 
         /// <summary>
-        /// Stores the edit area into the selected item when its pages lie within 1..BookPageCount
-        /// and the start page is not after the end page.
+        /// Stores the edit area into the selected item when its pages are numbers.
         /// </summary>
         private void SaveItem_Click(object sender, RoutedEventArgs e)
         {
@@ -214,13 +213,8 @@ namespace LorraTec.Panels
             if (item == null)
                 return;
             int start, end;
-            if (!int.TryParse(txtStartPage.Text, out start) || !int.TryParse(txtEndPage.Text, out end)
-                || start < 1 || end > item.BookPageCount || start > end)
-            {
-                MessageBox.Show(string.Format(MaktabaUtil.GetString("invalidPageRange"), item.BookPageCount), MaktabaUtil.GetString("error"),
-                    MessageBoxButton.OK, MessageBoxImage.Error);
+            if (!int.TryParse(txtStartPage.Text, out start) || !int.TryParse(txtEndPage.Text, out end))
                 return;
-            }
             item.StartPage = start;
             item.EndPage = end;
             item.ExportMJPages = chkExportMJ.IsChecked == true;

@@ -80,9 +80,7 @@ namespace LorraTec.Panels
                     {
                         if (ProgressDialog.ReportWithCancellationCheck(bw, we, i * 100 / books.Count, status, books[i].Name, i + 1, books.Count))
                             return;
-                        // A book that fails to open is skipped.
-                        try { indexer.CreateIndex(books[i], writer); }
-                        catch (Exception) { }
+                        indexer.CreateIndex(books[i], writer);
                     }
                 }
             }, new ProgressDialogSettings(true, true, false));
@@ -173,10 +171,12 @@ namespace LorraTec.Panels
         private IList<SearchResult> LiveSearch(SearchOptions options)
         {
             BookDAO bookDAO = new BookDAO();
-            // The set's items carry only a few columns, so the cached books stand in for them.
-            IList<Book> books = searchSet.Items.Count == 0
-                ? bookDAO.ReadAll().ToList()
-                : searchSet.Items.Select(b => bookDAO.Read(b.MJBN)).Where(b => b != null).ToList();
+            // The set's items carry only a few columns, so the cached books stand in for them. A
+            // book listed in several categories is searched once.
+            IList<Book> books = (searchSet.Items.Count == 0
+                ? bookDAO.ReadAll()
+                : searchSet.Items.Select(b => bookDAO.Read(b.MJBN)).Where(b => b != null))
+                .GroupBy(b => b.MJBN).Select(g => g.First()).ToList();
             int max = ApplicationProperties.Instance.MaxSearchResults;
             string status = MaktabaUtil.GetString("searchingBook");
             List<SearchResult> results = new List<SearchResult>();
@@ -187,9 +187,7 @@ namespace LorraTec.Panels
                 {
                     if (ProgressDialog.ReportWithCancellationCheck(bw, we, i * 100 / books.Count, status, books[i].Name, i + 1, books.Count))
                         return;
-                    // A book that fails to open is skipped.
-                    try { results.AddRange(books[i].Search(options)); }
-                    catch (Exception) { }
+                    results.AddRange(books[i].Search(options));
                 }
             }, new ProgressDialogSettings(true, true, false));
 

@@ -26,18 +26,6 @@ namespace LorraTec.Utilities
 {
     public class LuceneIndexer
     {       
-        /// <summary>
-        /// Stored, indexed and tokenized, with term vectors: the type of the text and bookname
-        /// fields.
-        /// </summary>
-        private static readonly FieldType TextWithTermVectors = new FieldType
-        {
-            IsStored = true,
-            IsIndexed = true,
-            IsTokenized = true,
-            StoreTermVectors = true
-        };
-
         public void CreateIndex(LorraTec.Database.Entities.Book book, IndexWriter indexWriter)
         {
             //
@@ -68,8 +56,8 @@ namespace LorraTec.Utilities
                     doc.Add(pageField);
                     doc.Add(mjbnField);
                     var PageContent = bookPage.Content;
-                    doc.Add(new Field("text", PageContent, TextWithTermVectors));
-                    doc.Add(new Field("bookname", bookPage.BookName, TextWithTermVectors));
+                    doc.Add(new Field("text", PageContent, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
+                    doc.Add(new Field("bookname", bookPage.BookName, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
                     indexWriter.AddDocument(doc);
 
                     // create document without ihrab
@@ -82,8 +70,8 @@ namespace LorraTec.Utilities
                         var filteredDoc = new Document();
                         filteredDoc.Add(pageField);
                         filteredDoc.Add(mjbnField);
-                        filteredDoc.Add(new Field("text", filterd, TextWithTermVectors));
-                        filteredDoc.Add(new Field("bookname", bookPage.BookName, TextWithTermVectors));
+                        filteredDoc.Add(new Field("text", filterd, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
+                        filteredDoc.Add(new Field("bookname", bookPage.BookName, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
                         indexWriter.AddDocument(filteredDoc);
                     }
                 }
@@ -96,7 +84,8 @@ namespace LorraTec.Utilities
 
             if (searchOptions.SearchMatch == LorraTec.Enums.SearchMatch.AnyWord)
             {
-                q.Append("text:" + searchOptions.SearchText);
+                // The brackets search every word in text, e.g. "text:(a b)".
+                q.Append("text:(" + searchOptions.SearchText + ")");
             }
             // Words in order are searched as all words: the query has no clause for their order.
             else if (searchOptions.SearchMatch == LorraTec.Enums.SearchMatch.AllWords ||

@@ -71,16 +71,8 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid.Attributes
         /// <param name="value">The value.</param>
         public void Add(object value)
         {
-            Add(value, value == null ? string.Empty : value.ToString());
-        }
-
-        /// <summary>Adds a value shown with the given text.</summary>
-        /// <param name="value">The value.</param>
-        /// <param name="displayName">The text shown for it.</param>
-        public void Add(object value, string displayName)
-        {
             // base.Add: a plain Add here would pick Add(object) and call itself.
-            base.Add(new Item { Value = value, DisplayName = displayName });
+            base.Add(new Item { Value = value, DisplayName = value == null ? string.Empty : value.ToString() });
         }
     }
 }

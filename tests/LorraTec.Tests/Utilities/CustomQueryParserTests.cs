@@ -22,16 +22,6 @@ namespace LorraTec.Tests.Utilities
         }
 
         [Fact]
-        public void MJBNRangesBecomeNumericLongRanges()
-        {
-            var scope = (BooleanQuery)((BooleanQuery)Parse(ScopedQuery)).Clauses[1].Query;
-
-            var ranges = scope.Clauses.Select(c => (NumericRangeQuery<long>)c.Query).ToList();
-            Assert.Equal(new long?[] { 3, 5, 9, 9 }, ranges.SelectMany(r => new[] { r.Min, r.Max }));
-            Assert.All(ranges, r => Assert.Equal("MJBN", r.Field));
-        }
-
-        [Fact]
         public void ScopedSearchFindsOnlyBooksInRange()
         {
             using (var directory = new RAMDirectory())

@@ -143,22 +143,23 @@ namespace LorraTec.Database.DAO
                         }
                         else
                         {
-                            // The imported Category object is reused for each missing level, and
-                            // Add assigns its new id. The next level is then created under that
-                            // id.
-                            category.Name = cat;
-                            category.ParentID = d;
-                            categoryDAO.Add(category);
+                            // Each missing level is a category of its own, and Add assigns its
+                            // new id. The next level is then created under that id.
+                            Category newCategory = new Category { Name = cat, ParentID = d };
+                            categoryDAO.Add(newCategory);
 
-                            d = category.CategoryID;
+                            d = newCategory.CategoryID;
                         }
                     }
 
-                    book.CategoryID = d;
-                    // This runs once per category row. A file with several rows gives several
-                    // books rows and cache entries for one MJBN. A file with no category rows adds
-                    // no book at all.
-                    Add(book);
+                    // This runs once per category row: each row gives a books row and a cache
+                    // entry of its own for one MJBN. A file with no category rows adds no book at
+                    // all.
+                    Add(new Book
+                    {
+                        MJBN = book.MJBN, Version = book.Version, Name = book.Name, PDF = book.PDF, Language = book.Language,
+                        Info = book.Info, AuthorID = book.AuthorID, Author = info.Author, SortKey = book.SortKey, CategoryID = d
+                    });
                 }
 
                 IList<Note> notes = c.Query<Note>("select * from notes").ToList<Note>();
@@ -212,9 +213,7 @@ namespace LorraTec.Database.DAO
                 researchDAO.Delete(book);
             }
 
-            // The cached instance is looked up by MJBN, so removal does not depend on which object
-            // the caller passed. Only the first match is removed. Remove(null) just returns false.
-            AllBooks.Remove(Read(book.MJBN));
+            RemoveCached(book.MJBN);
         }
 
         /// <summary>
@@ -246,7 +245,17 @@ namespace LorraTec.Database.DAO
             recentBookDAO.Delete(book);
             researchDAO.Delete(book);
             
-            AllBooks.Remove(Read(book.MJBN));
+            RemoveCached(book.MJBN);
+        }
+
+        /// <summary>
+        /// The cached instances are looked up by MJBN, so removal does not depend on which object
+        /// the caller passed. Every match is removed, one for each category the book is listed in.
+        /// </summary>
+        private void RemoveCached(string MJBN)
+        {
+            foreach (Book cached in AllBooks.Where(b => b.MJBN == MJBN).ToList())
+                AllBooks.Remove(cached);
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace LorraTec.Database.DAO
 
         /// <summary>
         /// Children are deleted first, depth first, so no category is left pointing at a removed
-        /// parent. The books in these categories are not touched here.
+        /// parent. The books in these categories are deleted with them.
         /// </summary>
         public void Delete(long id)
         {
@@ -52,6 +52,8 @@ namespace LorraTec.Database.DAO
             {
                 Delete(cat.CategoryID);
             }
+
+            DeleteBooksForCategory(id);
 
             // Delete category
             DBHelper.DBConnection.Execute("delete from categories where categoryid=@id", new { id });

@@ -92,12 +92,11 @@ namespace LorraTec.Database.DAO
         }
 
         /// <summary>
-        /// True when a book list of that name has already been added to TempDownloads.
+        /// Removes the book list taken in before, so a new one replaces it.
         /// </summary>
-        public bool HasBookUpdate(string updateText)
+        public void DeleteTempDownloads()
         {
-            return DBHelper.DBConnection.Query<long>(
-                "select count(*) from BookUpdates where UpdateText=@UpdateText", new { UpdateText = updateText }).First() > 0;
+            DBHelper.DBConnection.Execute("delete from TempDownloads");
         }
 
         public IList<Download> GetIgnoredBooks()

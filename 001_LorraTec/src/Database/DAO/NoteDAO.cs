@@ -55,7 +55,13 @@ namespace LorraTec.Database.DAO
         {
             // Query text and parameters come from the same options, so the parameter names must
             // match the placeholders BuildQuery writes.
-            IList<SearchResult> searchResults = DBHelper.DBConnection.Query<SearchResult>(BuildQuery(searchOptions), GetParameters(searchOptions)).ToList();
+            // Each result carries the options, as book results do, so it can be shown highlighted.
+            IList<SearchResult> searchResults = DBHelper.DBConnection.Query<SearchResult>(BuildQuery(searchOptions), GetParameters(searchOptions))
+                .Select(r =>
+                            {
+                                r.SearchOptions = searchOptions;
+                                return r;
+                            }).ToList();
             return searchResults;
         }
 
@@ -140,8 +146,10 @@ namespace LorraTec.Database.DAO
                 // Every mode except AllWords, OrderMatch included, joins the words with OR.
                 string logicOperator = searchOptions.SearchMatch == SearchMatch.AllWords ? "AND" : "OR";
 
-                // Example: "a b c" with AllWords gives "n.notes like @Text0 AND n.notes like
-                // @Text1 AND n.notes like @Text2".
+                // Example: "a b c" with AllWords gives "(n.notes like @Text0 AND n.notes like
+                // @Text1 AND n.notes like @Text2)". The brackets keep an OR from binding after the
+                // join on MJBN.
+                stringBuilder.Append(" (");
                 for (int i = 0; i < words.Length - 1; i++)
                 {
                     if (searchOptions.IhrabMatch == IhrabMatch.WithIhrab)
@@ -167,6 +175,7 @@ namespace LorraTec.Database.DAO
                     stringBuilder.Append(string.Format(" RemoveIhrab(n.notes) like @Text{0}"
                                                                 , words.Length - 1));
                 }
+                stringBuilder.Append(")");
             }
             return stringBuilder.ToString();
         }

@@ -201,8 +201,8 @@ namespace LorraTec.Database.Entities
                 status = value;
                 OnPropertyChanged("Status");
                 OnPropertyChanged("StatusLabel");
-                // The side effects run on every assignment, including a repeat of the same value
-                // and assignments made through Status.
+                // The side effects run on every assignment, including a repeat of the same value;
+                // assignments made through Status only store the value.
                 switch (value)
                 {
                     case DownloadStatus.IMPORT:
