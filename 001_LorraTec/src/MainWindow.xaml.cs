@@ -179,24 +179,6 @@ namespace LorraTec
         }
 
         /// <summary>
-        /// Lists the book under another category too, as another row of the same book.
-        /// </summary>
-        private void CopyBook(Book book, long categoryID)
-        {
-            Book copy = new Book();
-            copy.MJBN = book.MJBN;
-            copy.Name = book.Name;
-            copy.Version = book.Version;
-            copy.PDF = book.PDF;
-            copy.Language = book.Language;
-            copy.SortKey = book.SortKey;
-            copy.AuthorID = book.AuthorID;
-            copy.Info = book.Info;
-            copy.CategoryID = categoryID;
-            new BookDAO().Add(copy);
-        }
-
-        /// <summary>
         /// Makes a category of the same name under the parent, with the category's books and
         /// subcategories copied into it.
         /// </summary>
@@ -208,7 +190,7 @@ namespace LorraTec
             copy.Save();
             foreach (Book book in category.Books)
             {
-                CopyBook(book, copy.CategoryID);
+                new BookDAO().AddToCategory(book, copy.CategoryID);
             }
             foreach (Category child in category.ChildCategories)
             {
@@ -715,7 +697,7 @@ namespace LorraTec
                 }
                 else
                 {
-                    CopyBook(book, target.CategoryID);
+                    new BookDAO().AddToCategory(book, target.CategoryID);
                 }
             }
             else if (category != null)

@@ -60,6 +60,24 @@ namespace LorraTec.Database.DAO
             AllBooks.Add(book);
         }
 
+        /// <summary>
+        /// Lists the book under the category, as a books row and cache entry of its own for its MJBN.
+        /// </summary>
+        public void AddToCategory(Book book, long categoryID)
+        {
+            Book copy = new Book();
+            copy.MJBN = book.MJBN;
+            copy.Name = book.Name;
+            copy.Version = book.Version;
+            copy.PDF = book.PDF;
+            copy.Language = book.Language;
+            copy.SortKey = book.SortKey;
+            copy.AuthorID = book.AuthorID;
+            copy.Info = book.Info;
+            copy.CategoryID = categoryID;
+            Add(copy);
+        }
+
         #endregion
 
         #region "Update Book"
@@ -155,11 +173,7 @@ namespace LorraTec.Database.DAO
                     // This runs once per category row: each row gives a books row and a cache
                     // entry of its own for one MJBN. A file with no category rows adds no book at
                     // all.
-                    Add(new Book
-                    {
-                        MJBN = book.MJBN, Version = book.Version, Name = book.Name, PDF = book.PDF, Language = book.Language,
-                        Info = book.Info, AuthorID = book.AuthorID, Author = info.Author, SortKey = book.SortKey, CategoryID = d
-                    });
+                    AddToCategory(book, d);
                 }
 
                 IList<Note> notes = c.Query<Note>("select * from notes").ToList<Note>();
