@@ -663,6 +663,7 @@ namespace LorraTec
             // Its books may be listed in other categories too.
             new CategoryDAO().Delete(category.CategoryID);
             RefreshLibrary();
+            RefreshRecentBooks();
         }
 
         private void Cut_Click(object sender, RoutedEventArgs e)
