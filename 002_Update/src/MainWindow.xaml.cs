@@ -69,7 +69,7 @@ namespace Update
         public MainWindow()
         {
             InitializeComponent();
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3;
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
             this.DataContext = this;
         }
@@ -155,6 +155,7 @@ namespace Update
             catch (Exception ex)
             {
                Console.Write( ex.Message); 
+               Status = "Update check failed:\n " + ex.Message;
             }
         }
          #endregion
@@ -175,18 +176,21 @@ namespace Update
 
             HttpWebRequest webReq;
             HttpWebResponse webResp= null;
+            try
+            {
                 try
                 {
                     webReq = (HttpWebRequest)WebRequest.Create(url);
                     SetProxy(webReq);
                     webResp = (HttpWebResponse)webReq.GetResponse();
-                    size = webResp.ContentLength;   // размер файла
+                    size = webResp.ContentLength;   // размер файла, -1 если сервер его не сообщает
                 }
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.Message);
+                    throw;
                 }
-                while (downloaded < size)
+                while (size < 0 || downloaded < size)
                 {
                     // получаем следующую порцию
                     bytes = webResp.GetResponseStream().Read(chunk, 0, chunkSize);
@@ -194,10 +198,14 @@ namespace Update
                     downloaded += bytes;
                     // записываем её в файл
                     fs.Write(chunk, 0, bytes);
-                    ProgressValue=(downloaded/ size*100);
+                    if (size > 0) ProgressValue=(downloaded/ size*100);
                 }
-            fs.Close();
-            webResp.Close();
+            }
+            finally
+            {
+                fs.Close();
+                if (webResp != null) webResp.Close();
+            }
         }
         #endregion
         #region Proxy
@@ -233,12 +241,13 @@ namespace Update
                 this.Status = "Please do not interupt during update process.\n Updating with latest version...";
 
                 // lets replace the files in current directory with files extracted from zip package
-                foreach (var sourcePath in Directory.GetFiles(@".\Temp\SEUpdate"))
+                foreach (var sourcePath in Directory.GetFiles(@".\Temp\SEUpdate", "*", SearchOption.AllDirectories))
                 {
-                    var destPath = sourcePath.Substring(sourcePath.LastIndexOf("\\") + 1);
+                    var destPath = sourcePath.Substring(@".\Temp\SEUpdate\".Length);
 
                     try
                     {
+                        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(destPath)));
                         File.Copy(sourcePath, destPath, true);
                     }
                     catch { } // Locked Files will bug out so don't crash
@@ -259,6 +268,8 @@ namespace Update
         {
             this.CloseButton.IsEnabled = true;
             IsFinished = true;
+            // DoDownloadWork sets a result only when the update succeeded; an error stays shown in Status.
+            if (e.Result == null) return;
             Process p = new Process();
             p.StartInfo.UseShellExecute = false;
             p.StartInfo.FileName = "LorraTec.exe";
@@ -270,6 +281,7 @@ namespace Update
             try
             {
                 Status = "Please do not interupt during update process.\n Downloading updates...";
+                Directory.CreateDirectory(@".\Temp");
                 if (File.Exists(@".\Temp\LorraTec.zip")) File.Delete(@".\Temp\LorraTec.zip");
                 Download(DownloadUrl, @".\Temp\LorraTec.zip");
 
@@ -277,6 +289,7 @@ namespace Update
                 Unzip();
                 Status = "Software has been successfully updated.";
                 IsFinished = true;
+                e.Result = true;
             }
             catch (Exception ex)
             { 
