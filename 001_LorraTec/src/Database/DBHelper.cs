@@ -34,7 +34,17 @@ namespace LorraTec.Database
                     // This password must match the one CreateDatabase sets through ChangePassword,
                     // or the encrypted file cannot be read.
                     connection = new SQLiteConnection(string.Format("Data Source={0}{1};Version=3;New=False;Compress=True;Password=<db-password>", MaktabaUtil.AppFolder, DBFile));
-                    connection.Open();
+                    try
+                    {
+                        connection.Open();
+                    }
+                    catch
+                    {
+                        // Left unset, so the next access tries to open the file again.
+                        connection.Dispose();
+                        connection = null;
+                        throw;
+                    }
                 }
                 return connection;
             }

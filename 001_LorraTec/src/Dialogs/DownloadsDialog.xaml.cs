@@ -72,11 +72,11 @@ namespace LorraTec.Dialogs
 
                 for (int i = 0; i < splits.Length; i++)
                 {                    
-                    // Existing nodes with the same name are reused, so books that share a category
-                    // prefix merge under one branch.
+                    // Existing category nodes with the same name are reused, so books that share a
+                    // category prefix merge under one branch. The book itself always gets its own node.
                     var c2 = current.Children.Where(n => n.Name.Equals(splits[i])).FirstOrDefault();
 
-                    if (c2 == null)
+                    if (c2 == null || i == splits.Length - 1)
                     {
                         Download c3 = new Download() { Name = splits[i] };
                         current.Children.Add(c3);
@@ -91,7 +91,7 @@ namespace LorraTec.Dialogs
                             c3.Category = b.Category;
                             c3.Action = b.Action;
                             c3.PDF = b.PDF;
-                            c3.DownloadStatus = b.DownloadStatus;
+                            c3.Status = b.Status;
                             c3.BookType = b.BookType;
                             c3.CurrentBytes = b.CurrentBytes;
                             c3.DownloadStatus = b.DownloadStatus;

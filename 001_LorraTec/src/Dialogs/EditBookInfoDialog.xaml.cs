@@ -31,9 +31,12 @@ namespace LorraTec.Dialogs
         private void Save_Click(object sender, RoutedEventArgs e)
         {
             book.Name = txtBookName.Text;
-            // Save expects an author to be selected. The cast gives null otherwise.
-            book.AuthorID = (cboAuthors.SelectedItem as Author).AuthorID;
-            book.Author = (cboAuthors.SelectedItem as Author).Name;
+            // With no author selected the book keeps its own.
+            if (cboAuthors.SelectedItem is Author)
+            {
+                book.AuthorID = (cboAuthors.SelectedItem as Author).AuthorID;
+                book.Author = (cboAuthors.SelectedItem as Author).Name;
+            }
             book.Info = txtDescription.Text;
             book.PDF = txtPDFFile.Text;
             // Index 0 maps to "ur" and 1 to "ar". Every other index becomes "en", including -1

@@ -157,9 +157,9 @@ namespace LorraTec.Dialogs
             if (!string.IsNullOrEmpty(this.txtFilePath.Text))
             {
                 if (this.PDFExport)
-                    this.txtFilePath.Text = this.txtFilePath.Text.Replace(".doc", ".zip");
+                    this.txtFilePath.Text = System.IO.Path.ChangeExtension(this.txtFilePath.Text, ".zip");
                 else
-                    this.txtFilePath.Text = this.txtFilePath.Text.Replace(".zip", ".doc");
+                    this.txtFilePath.Text = System.IO.Path.ChangeExtension(this.txtFilePath.Text, ".doc");
             }
         }
 

@@ -136,7 +136,7 @@ namespace LorraTec.Dialogs
 
         private void lvBooks_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return)
+            if (e.Key == Key.Return && lvBooks.SelectedIndex > -1)
                 OKAction();
         }
 

@@ -603,6 +603,7 @@ namespace LorraTec.Dialogs
             prop.SearchTextBackground = MaktabaUtil.ToHexColor(DefaultProperties.Instance["SearchTextBackground"]);
             prop.MaxSearchResults = int.Parse(DefaultProperties.Instance["MaxSearchResults"]);
 
+            prop.DefaultBookViewer = DefaultProperties.Instance["DefaultBookViewer"];
             prop.DefaultPDFViewer = DefaultProperties.Instance["DefaultPDFViewer"];
             prop.Language = DefaultProperties.Instance["Language"];
             prop.LiveUpdate = DefaultProperties.Instance["LiveUpdate"];

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
@@ -153,17 +154,17 @@ namespace LorraTec.Dockables
 
             if (searchOptions.SearchMatch == SearchMatch.FullMatch)
             {
-                searchString.Append("(" + searchOptions.SearchText + ")");
+                searchString.Append("(" + Regex.Escape(searchOptions.SearchText) + ")");
             }
             else
             {
-                searchString.Append("(" + searchOptions.SearchText + "|");
+                searchString.Append("(" + Regex.Escape(searchOptions.SearchText) + "|");
                 for (int j = 0; j < words.Length - 1; j++)
                 {
-                    searchString.Append(words[j] + "|");
+                    searchString.Append(Regex.Escape(words[j]) + "|");
                 }
 
-                searchString.Append(words[words.Length - 1]);
+                searchString.Append(Regex.Escape(words[words.Length - 1]));
                 searchString.Append(")");
             }
 
@@ -183,14 +184,21 @@ namespace LorraTec.Dockables
                 {
                     string textInRun = pointer.GetTextInRun(LogicalDirection.Forward);
 
-                    // Apply highlight on the matches
-                    Match m = rx.Match(textInRun);
-                    TextRange matchRange = new TextRange(pointer.GetPositionAtOffset(m.Index, LogicalDirection.Forward),
-                                                         pointer.GetPositionAtOffset(m.Index + m.Length, LogicalDirection.Backward));
+                    // Apply highlight on every match. All ranges are taken first, since highlighting
+                    // one splits the run; the ranges move with the text.
+                    List<TextRange> matchRanges = new List<TextRange>();
+                    for (Match m = rx.Match(textInRun); m.Success; m = m.NextMatch())
+                    {
+                        matchRanges.Add(new TextRange(pointer.GetPositionAtOffset(m.Index, LogicalDirection.Forward),
+                                                      pointer.GetPositionAtOffset(m.Index + m.Length, LogicalDirection.Backward)));
+                    }
 
-                    matchRange.ApplyPropertyValue(TextElement.BackgroundProperty, new SolidColorBrush(ApplicationProperties.Instance.SearchTextBackground));
-                    pointer = matchRange.End;
-                    if(start == null)start = matchRange;
+                    foreach (TextRange matchRange in matchRanges)
+                    {
+                        matchRange.ApplyPropertyValue(TextElement.BackgroundProperty, new SolidColorBrush(ApplicationProperties.Instance.SearchTextBackground));
+                        pointer = matchRange.End;
+                        if(start == null)start = matchRange;
+                    }
                 }
                 pointer = pointer.GetNextContextPosition(LogicalDirection.Forward);
             }

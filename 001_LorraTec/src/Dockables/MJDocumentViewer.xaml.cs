@@ -23,6 +23,8 @@ namespace LorraTec.Dockables
             // The main window is told which book and page were showing before the base close runs.
             mainWindow.BookViewerClosed(this.Book.MJBN, this.CurrentPage);
             base.OnClosing(e);
+            if (!e.Cancel)
+                ApplicationProperties.Instance.PropertyChanged -= Instance_PropertyChanged;
         }
 
         public MJDocumentViewer(Book book, MainWindow mainWin, int page = 1)

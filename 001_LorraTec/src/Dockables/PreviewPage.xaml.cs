@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
@@ -132,19 +133,19 @@ namespace LorraTec.Dockables
             // example, "foo bar" becomes "(foo bar)".
             if (searchOptions.SearchMatch == SearchMatch.FullMatch)
             {
-                searchString.Append("(" + searchOptions.SearchText + ")");
+                searchString.Append("(" + Regex.Escape(searchOptions.SearchText) + ")");
             }
             else
             {
-                searchString.Append("(" + searchOptions.SearchText + "|");
+                searchString.Append("(" + Regex.Escape(searchOptions.SearchText) + "|");
                 // Every word except the last is followed by "|", and the last one closes the
                 // group. For example, words a, b, c append "a|b|c)".
                 for (int j = 0; j < words.Length - 1; j++)
                 {
-                    searchString.Append(words[j] + "|");
+                    searchString.Append(Regex.Escape(words[j]) + "|");
                 }
 
-                searchString.Append(words[words.Length - 1]);
+                searchString.Append(Regex.Escape(words[words.Length - 1]));
                 searchString.Append(")");
             }
 
@@ -162,17 +163,24 @@ namespace LorraTec.Dockables
                 {
                     string textInRun = pointer.GetTextInRun(LogicalDirection.Forward);
 
-                    // Apply highlight on the matches
-                    Match m = rx.Match(textInRun);
-                    // The start position leans forward and the end leans backward, so the range
-                    // covers only the matched characters.
-                    TextRange matchRange = new TextRange(pointer.GetPositionAtOffset(m.Index, LogicalDirection.Forward),
-                                                         pointer.GetPositionAtOffset(m.Index + m.Length, LogicalDirection.Backward));
+                    // Apply highlight on every match. All ranges are taken first, since highlighting
+                    // one splits the run; the ranges move with the text.
+                    List<TextRange> matchRanges = new List<TextRange>();
+                    for (Match m = rx.Match(textInRun); m.Success; m = m.NextMatch())
+                    {
+                        // The start position leans forward and the end leans backward, so the range
+                        // covers only the matched characters.
+                        matchRanges.Add(new TextRange(pointer.GetPositionAtOffset(m.Index, LogicalDirection.Forward),
+                                                      pointer.GetPositionAtOffset(m.Index + m.Length, LogicalDirection.Backward)));
+                    }
 
-                    matchRange.ApplyPropertyValue(TextElement.BackgroundProperty, new SolidColorBrush(ApplicationProperties.Instance.SearchTextBackground));
-                    // Scanning resumes after the highlighted range, not from the start of the run.
-                    pointer = matchRange.End;
-                    if(start == null)start = matchRange;
+                    foreach (TextRange matchRange in matchRanges)
+                    {
+                        matchRange.ApplyPropertyValue(TextElement.BackgroundProperty, new SolidColorBrush(ApplicationProperties.Instance.SearchTextBackground));
+                        // Scanning resumes after the highlighted range, not from the start of the run.
+                        pointer = matchRange.End;
+                        if(start == null)start = matchRange;
+                    }
                 }
                 pointer = pointer.GetNextContextPosition(LogicalDirection.Forward);
             }

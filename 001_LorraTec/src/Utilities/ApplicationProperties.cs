@@ -174,7 +174,9 @@ namespace LorraTec.Utilities
         public Color UrduTextColor
         {
             get { return MaktabaUtil.ToHexColor(GetPropertyValue("UrduTextColor")); }
-            set { SetPropertyValue("UrduTextColor", MaktabaUtil.StringFromHexColor(value)); }
+            set { SetPropertyValue("UrduTextColor", MaktabaUtil.StringFromHexColor(value));
+				OnPropertyChanged("UrduTextColorBrush");
+			}
         }
 
 		/// <summary>
@@ -188,7 +190,9 @@ namespace LorraTec.Utilities
         public Color UrduTextBackground
         {
             get { return MaktabaUtil.ToHexColor(GetPropertyValue("UrduTextBackground")); }
-            set { SetPropertyValue("UrduTextBackground", MaktabaUtil.StringFromHexColor(value)); }
+            set { SetPropertyValue("UrduTextBackground", MaktabaUtil.StringFromHexColor(value));
+				OnPropertyChanged("UrduTextBackgroundBrush");
+			}
         }
 
 		public Brush UrduTextBackgroundBrush
@@ -231,7 +235,9 @@ namespace LorraTec.Utilities
         public Color ArabicTextColor
         {
             get { return MaktabaUtil.ToHexColor(GetPropertyValue("ArabicTextColor")); }
-            set { SetPropertyValue("ArabicTextColor", MaktabaUtil.StringFromHexColor(value)); }
+            set { SetPropertyValue("ArabicTextColor", MaktabaUtil.StringFromHexColor(value));
+				OnPropertyChanged("ArabicTextColorBrush");
+			}
         }
 
 		public Brush ArabicTextColorBrush
@@ -242,7 +248,9 @@ namespace LorraTec.Utilities
         public Color ArabicTextBackground
         {
             get { return MaktabaUtil.ToHexColor(GetPropertyValue("ArabicTextBackground")); }
-            set { SetPropertyValue("ArabicTextBackground", MaktabaUtil.StringFromHexColor(value)); }
+            set { SetPropertyValue("ArabicTextBackground", MaktabaUtil.StringFromHexColor(value));
+				OnPropertyChanged("ArabicTextBackgroundBrush");
+			}
         }
 
 		public Brush ArabicTextBackgroundBrush
@@ -285,7 +293,9 @@ namespace LorraTec.Utilities
         public Color EnglishTextColor
         {
             get { return MaktabaUtil.ToHexColor(GetPropertyValue("EnglishTextColor")); }
-            set { SetPropertyValue("EnglishTextColor", MaktabaUtil.StringFromHexColor(value)); }
+            set { SetPropertyValue("EnglishTextColor", MaktabaUtil.StringFromHexColor(value));
+				OnPropertyChanged("EnglishTextColorBrush");
+			}
         }
 
 		public Brush EnglishTextColorBrush
@@ -296,7 +306,9 @@ namespace LorraTec.Utilities
         public Color EnglishTextBackground
         {
             get { return MaktabaUtil.ToHexColor(GetPropertyValue("EnglishTextBackground")); }
-            set { SetPropertyValue("EnglishTextBackground", MaktabaUtil.StringFromHexColor(value)); }
+            set { SetPropertyValue("EnglishTextBackground", MaktabaUtil.StringFromHexColor(value));
+				OnPropertyChanged("EnglishTextBackgroundBrush");
+			}
         }
 
 		public Brush EnglishTextBackgroundBrush

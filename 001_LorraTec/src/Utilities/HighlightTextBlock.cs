@@ -122,6 +122,7 @@ namespace LorraTec.Utilities
 
             // Tags are stripped first so every index and word below refers to the plain text.
             string buffer = MaktabaUtil.StripTagsCharArray(tb.Text);
+            StringComparison comparison = tb.IsCaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
 
             // The excerpt is built around the first occurrence only, with up to 30 characters
             // before it and 100 after.
@@ -131,12 +132,12 @@ namespace LorraTec.Utilities
                 tb.Inlines.Clear();
                 int len = buffer.Length;
                 int highlightLen = highlight.SearchText.Length;
-                int foundIndex = buffer.IndexOf(highlight.SearchText);
+                int foundIndex = buffer.IndexOf(highlight.SearchText, comparison);
                 if (foundIndex >= 0)
                 {
                     if (foundIndex > 0)
                     {
-                        int found = buffer.IndexOf(highlight.SearchText);
+                        int found = buffer.IndexOf(highlight.SearchText, comparison);
                         // For example, with found = 50, get = 20 and the prefix is Substring(20,
                         // 29): characters 20 to 48, so the character just before the match is left
                         // out. When found < 30 the excerpt starts at 0 with no leading "...".
@@ -150,9 +151,9 @@ namespace LorraTec.Utilities
                             tb.Inlines.Add(new Run(string.Format("{0} ", buffer.Substring(get, found - get - 1))));
                         }
                     }
-                    // The highlighted run shows the search text itself, followed by a space, on
-                    // the SearchTextBackground color from ApplicationProperties.
-                    tb.Inlines.Add(new Run(string.Format("{0} ", highlight.SearchText)) { Background = new SolidColorBrush(ApplicationProperties.Instance.SearchTextBackground) });
+                    // The highlighted run shows the matched text, followed by a space, on the
+                    // SearchTextBackground color from ApplicationProperties.
+                    tb.Inlines.Add(new Run(string.Format("{0} ", buffer.Substring(foundIndex, highlightLen))) { Background = new SolidColorBrush(ApplicationProperties.Instance.SearchTextBackground) });
                     // For example, len = 500, foundIndex = 50 and highlightLen = 5 leave 445
                     // characters, so this takes 100 and adds "...".
                     int to = Math.Min(100, len - foundIndex - highlightLen);
@@ -193,7 +194,7 @@ namespace LorraTec.Utilities
                     {
                         // This is an ordinal substring test, so a search word also highlights
                         // longer words that contain it.
-                        if (buffers[i].Contains(text[j]))
+                        if (buffers[i].IndexOf(text[j], comparison) >= 0)
                         {
                             foundMatch = true;
                             firstTry = true;

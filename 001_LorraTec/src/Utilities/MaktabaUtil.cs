@@ -480,6 +480,7 @@ namespace LorraTec.Utilities
                 {
 
                     Console.WriteLine(ex.Message);
+                    throw;
                 }
 
                 if (response == null)
@@ -491,7 +492,8 @@ namespace LorraTec.Utilities
                     {
                         int b;
                         long r = 0;
-                        while (r < responseLength && (b = s.Read(input, 0, bufferSize)) > 0)
+                        // A length of -1 means the server sent none; the stream is then read to its end.
+                        while ((responseLength < 0 || r < responseLength) && (b = s.Read(input, 0, bufferSize)) > 0)
                         {
                             r += b;
                             stream.Write(input, 0, b);

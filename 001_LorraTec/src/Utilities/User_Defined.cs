@@ -91,7 +91,7 @@ namespace LorraTec.Utilities
             else if (searchOptions.SearchMatch == LorraTec.Enums.SearchMatch.AllWords ||
                      searchOptions.SearchMatch == LorraTec.Enums.SearchMatch.OrderMatch)
             {
-                var splittedWords = searchOptions.SearchText.Split(' ');
+                var splittedWords = searchOptions.SearchText.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 // Joins every word but the last with AND. Example: "a b" gives "text:a AND
                 // text:b". With a single word the loop does not run.
                 for (int i = 0; i < splittedWords.Length - 1; i++)
@@ -145,8 +145,8 @@ namespace LorraTec.Utilities
             // A missing folder means there is no index, answered without opening a directory.
             if (!System.IO.Directory.Exists(ApplicationProperties.Instance.IndexFolder))
                 return false;
-            Lucene.Net.Store.Directory directory = FSDirectory.Open(ApplicationProperties.Instance.IndexFolder);
-            return DirectoryReader.IndexExists(directory);
+            using (Lucene.Net.Store.Directory directory = FSDirectory.Open(ApplicationProperties.Instance.IndexFolder))
+                return DirectoryReader.IndexExists(directory);
         }
 
         public List<SearchResult> ExecuteSearch(string searchQuery, SearchOptions searchOptions, int numberOfResults)
@@ -185,6 +185,8 @@ namespace LorraTec.Utilities
                 searchResults.Add(result);
             }
 
+            reader.Dispose();
+            directory.Dispose();
             return searchResults;
         }
 

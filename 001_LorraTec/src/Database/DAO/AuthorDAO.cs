@@ -30,9 +30,9 @@ namespace LorraTec.Database.DAO
 
 		public Author Read(string name)
 		{
-			// LIKE lets % or _ in the name act as wildcards; the first match in name order wins.
+			// The name must match exactly, letter case included.
 			return DBHelper.DBConnection.Query<Author>(
-				 "select authorid, name from authors where name like @Name order by name", new { Name = name}).FirstOrDefault();
+				 "select authorid, name from authors where name = @Name order by name", new { Name = name}).FirstOrDefault();
 		}
 
 		public IList<Author> ReadAll()

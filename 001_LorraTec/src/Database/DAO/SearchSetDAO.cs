@@ -19,8 +19,8 @@ namespace LorraTec.Database.DAO
 
         public void Update(SearchSet searchSet)
         {
-            Delete(searchSet);
-            Add(searchSet);
+            DBHelper.DBConnection.Execute("update searchsets set name=@Name where searchsetid=@SearchSetID", searchSet);
+            RefreshItems(searchSet);
         }
 
         public void Delete(SearchSet searchSet)

@@ -25,7 +25,7 @@ namespace LorraTec.Database.DAO
 
         public void Update(SearchSetItem searchSetItem)
         {
-            DBHelper.DBConnection.Query("update searchsetitems SET searchsetid=@SearchSetID, MJBN=@MJBN where searchsetitemid=@SearchSetItemID", new { SearchSetItemID = searchSetItem.SearchSetItemID });
+            DBHelper.DBConnection.Query("update searchsetitems SET searchsetid=@SearchSetID, MJBN=@MJBN where searchsetitemid=@SearchSetItemID", searchSetItem);
         }
 
         public SearchSetItem Read(int id)

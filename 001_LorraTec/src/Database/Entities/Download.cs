@@ -335,7 +335,7 @@ namespace LorraTec.Database.Entities
             download.Category = Category;
             download.Action = Action;
             download.PDF = PDF;
-            download.DownloadStatus = DownloadStatus;
+            download.Status = Status;
             download.BookType = BookType;
             download.CurrentBytes = CurrentBytes;
             download.DownloadStatus = DownloadStatus;
