@@ -32,10 +32,11 @@ namespace LorraTec.Dialogs
         {
             book.Name = txtBookName.Text;
             // With no author selected the book keeps its own.
-            if (cboAuthors.SelectedItem is Author)
+            Author author = cboAuthors.SelectedItem as Author;
+            if (author != null)
             {
-                book.AuthorID = (cboAuthors.SelectedItem as Author).AuthorID;
-                book.Author = (cboAuthors.SelectedItem as Author).Name;
+                book.AuthorID = author.AuthorID;
+                book.Author = author.Name;
             }
             book.Info = txtDescription.Text;
             book.PDF = txtPDFFile.Text;

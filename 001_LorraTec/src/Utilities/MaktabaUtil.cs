@@ -483,9 +483,6 @@ namespace LorraTec.Utilities
                     throw;
                 }
 
-                if (response == null)
-                    return;
-
                 using (response)
                 {
                     using (var s = response.GetResponseStream())
