@@ -20,7 +20,7 @@ namespace Update
 
     public partial class MainWindow : Window, INotifyPropertyChanged
     {
-        #region private fileds
+        #region private fields
         private string AppUpdateURL;
         private double progressValue;
         private string status;
@@ -328,7 +328,7 @@ namespace Update
             if (node == null) return null;
             return node.InnerText;
         }
-        #region IMPLEMENTATERS PROPERTYCHANGED
+        #region INotifyPropertyChanged
         public event PropertyChangedEventHandler PropertyChanged;
         public void OnPropertyChanged(string prop) 
         {

@@ -89,7 +89,7 @@ namespace LorraTec.Dialogs
 
         #endregion
 
-        #region IPropertyChanged
+        #region INotifyPropertyChanged
 
         public void OnPropertyChanged(string prop)
         {

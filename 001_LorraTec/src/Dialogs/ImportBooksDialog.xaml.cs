@@ -63,7 +63,7 @@ namespace LorraTec.Dialogs
         }
 
         #endregion
-        #region IPropertyChanged
+        #region INotifyPropertyChanged
 
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -163,7 +163,7 @@ namespace LorraTec.Dockables
         }
         #endregion
 
-        #region INotifyProperty impl
+        #region INotifyPropertyChanged impl
         public event PropertyChangedEventHandler PropertyChanged;
 
         protected void InternalPropertyChanged(string propertyName)
@@ -173,7 +173,7 @@ namespace LorraTec.Dockables
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
-        #endregion INotifyProperty impl
+        #endregion INotifyPropertyChanged impl
 
         #region Methods
 

@@ -237,7 +237,7 @@ namespace LorraTec.Dockables
         }
         #endregion Events
 
-        #region INotifyProperty Impelmentation
+        #region INotifyPropertyChanged Implementation
         public event PropertyChangedEventHandler PropertyChanged;
 
         protected void InternalPropertyChanged(string propertyName)
@@ -247,6 +247,6 @@ namespace LorraTec.Dockables
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
-        #endregion INotifyProperty Impelmentation
+        #endregion INotifyPropertyChanged Implementation
     }
 }
