@@ -211,13 +211,13 @@ namespace LorraTec.Dialogs
                 set { urduTextColor = value; OnPropertyChanged("UrduTextColor"); }
             }
 
-            private Color urduTextBackgroud;
+            private Color urduTextBackground;
 
             [LocalizedCategory("urduText"), PropertyOrder(7), LocalizedDisplayName("textBackground"), LocalizedDescriptionName("urduTextBackgroundColor")]
             public Color UrduTextBackground
             {
-                get { return urduTextBackgroud; }
-                set { urduTextBackgroud = value; OnPropertyChanged("UrduTextBackground"); }
+                get { return urduTextBackground; }
+                set { urduTextBackground = value; OnPropertyChanged("UrduTextBackground"); }
             }
 
             
@@ -280,13 +280,13 @@ namespace LorraTec.Dialogs
                 set { arabicTextColor = value; OnPropertyChanged("ArabicTextColor"); }
             }
 
-            private Color arabicTextBackgroud;
+            private Color arabicTextBackground;
 
             [LocalizedCategory("arabicText"), PropertyOrder(7), LocalizedDisplayName("textBackground"), LocalizedDescriptionName("arabicTextBackgroundColor")]
             public Color ArabicTextBackground
             {
-                get { return arabicTextBackgroud; }
-                set { arabicTextBackgroud = value; OnPropertyChanged("ArabicTextBackground"); }
+                get { return arabicTextBackground; }
+                set { arabicTextBackground = value; OnPropertyChanged("ArabicTextBackground"); }
             }
 
             private string englishTextFont;
@@ -348,16 +348,16 @@ namespace LorraTec.Dialogs
                 set { englishTextColor = value; OnPropertyChanged("EnglishTextColor"); }
             }
 
-            private Color englishTextBackgroud;
+            private Color englishTextBackground;
 
             [LocalizedCategory("englishText"), PropertyOrder(7), LocalizedDisplayName("textBackground"), LocalizedDescriptionName("englishTextBackgroundColor")]
             public Color EnglishTextBackground
             {
-                get { return englishTextBackgroud; }
-                set { englishTextBackgroud = value; OnPropertyChanged("EnglishTextBackground"); }
+                get { return englishTextBackground; }
+                set { englishTextBackground = value; OnPropertyChanged("EnglishTextBackground"); }
             }
 
-            private Color searchTextBackgroud;
+            private Color searchTextBackground;
 
             /// <summary>
             /// PropertyOrder only ranks items within the searchText category, so starting at 2
@@ -366,8 +366,8 @@ namespace LorraTec.Dialogs
             [LocalizedCategory("searchText"), PropertyOrder(2), LocalizedDisplayName("highlightColor"), LocalizedDescriptionName("searchTextHighlightColor")]
             public Color SearchTextBackground
             {
-                get { return searchTextBackgroud; }
-                set { searchTextBackgroud = value; OnPropertyChanged("SearchTextBackground"); }
+                get { return searchTextBackground; }
+                set { searchTextBackground = value; OnPropertyChanged("SearchTextBackground"); }
             }
 
             private int maxSearchResults;

@@ -55,22 +55,22 @@ namespace LorraTec.Utilities
                     var mjbnField = new Int64Field("MJBN", bookPage.MJBN, Field.Store.YES);
                     doc.Add(pageField);
                     doc.Add(mjbnField);
-                    var PageContent = bookPage.Content;
-                    doc.Add(new Field("text", PageContent, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
+                    var pageContent = bookPage.Content;
+                    doc.Add(new Field("text", pageContent, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
                     doc.Add(new Field("bookname", bookPage.BookName, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
                     indexWriter.AddDocument(doc);
 
                     // create document without ihrab
-                    var filterd = MaktabaUtil.RemoveIhrab(PageContent);
+                    var filtered = MaktabaUtil.RemoveIhrab(pageContent);
                     // The mark-free copy is added only when removing the marks changes the text,
                     // so a page without marks is indexed once. Both copies carry the same page and
                     // MJBN, so a search can return the same page twice, once per form.
-                    if (!PageContent.Equals(filterd))
+                    if (!pageContent.Equals(filtered))
                     {
                         var filteredDoc = new Document();
                         filteredDoc.Add(pageField);
                         filteredDoc.Add(mjbnField);
-                        filteredDoc.Add(new Field("text", filterd, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
+                        filteredDoc.Add(new Field("text", filtered, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
                         filteredDoc.Add(new Field("bookname", bookPage.BookName, Field.Store.YES, Field.Index.ANALYZED, Field.TermVector.YES));
                         indexWriter.AddDocument(filteredDoc);
                     }

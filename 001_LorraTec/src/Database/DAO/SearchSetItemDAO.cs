@@ -15,12 +15,12 @@ namespace LorraTec.Database.DAO
 
         public void AddAll(SearchSet searchSet)
         {
-            SQLiteTransaction transation = DBHelper.DBConnection.BeginTransaction();
+            SQLiteTransaction transaction = DBHelper.DBConnection.BeginTransaction();
             foreach (Book book in searchSet.Items)
             {
-                DBHelper.DBConnection.Execute("insert into searchsetitems (searchsetid, MJBN) values(@SearchSetID, @MJBN);", new { SearchSetID = searchSet.SearchSetID, MJBN = book.MJBN }, transation);
+                DBHelper.DBConnection.Execute("insert into searchsetitems (searchsetid, MJBN) values(@SearchSetID, @MJBN);", new { SearchSetID = searchSet.SearchSetID, MJBN = book.MJBN }, transaction);
             }
-            transation.Commit();
+            transaction.Commit();
         }
 
         public void Update(SearchSetItem searchSetItem)

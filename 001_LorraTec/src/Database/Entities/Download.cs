@@ -42,8 +42,8 @@ namespace LorraTec.Database.Entities
                 // Category is a path split on Latin or Arabic semicolons, and the label is its
                 // last segment: "A;B؛C" gives "C". A null Category, or one made only of
                 // separators, throws.
-                var splited = Category.Split(new string[] { ";", "؛" }, StringSplitOptions.RemoveEmptyEntries);
-                return splited[splited.Length - 1];
+                var segments = Category.Split(new string[] { ";", "؛" }, StringSplitOptions.RemoveEmptyEntries);
+                return segments[segments.Length - 1];
             }
         }
 
