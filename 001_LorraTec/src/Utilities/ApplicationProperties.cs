@@ -517,16 +517,16 @@ namespace LorraTec.Utilities
         /// Results are cached by the exact name passed in, while the lookup ignores case. For
         /// example, "Arial" and "arial" get two cache entries with the same face.
         /// </summary>
-        private FontFamily GetFont(String resource)
+        private FontFamily GetFont(String name)
         {
-            if (fonts.ContainsKey(resource)){
-                return fonts[resource];
+            if (fonts.ContainsKey(name)){
+                return fonts[name];
             }
             else{
                 // A name missing from fontCollection makes font null, so the next line throws.
-                MaktabaFont font = fontCollection.Where(f => f.Name.ToLower().Equals(resource.ToLower())).FirstOrDefault();
+                MaktabaFont font = fontCollection.Where(f => f.Name.ToLower().Equals(name.ToLower())).FirstOrDefault();
                 FontFamily result = new FontFamily(font.Face);
-                fonts.Add(resource, result);
+                fonts.Add(name, result);
                 return result;
             }
         }
@@ -556,11 +556,11 @@ namespace LorraTec.Utilities
             get {
                 // Reads always end with one backslash, and the setter stores the value as given.
                 // For example, "C:\Books" reads as "C:\Books\" and an empty value reads as "\".
-                String url = GetPropertyValue("PDFFolder");
-                if (url.EndsWith("\\"))
-                    return GetPropertyValue("PDFFolder");
+                String folder = GetPropertyValue("PDFFolder");
+                if (folder.EndsWith("\\"))
+                    return folder;
                 else
-                    return GetPropertyValue("PDFFolder") + "\\";
+                    return folder + "\\";
             }
             set { SetPropertyValue("PDFFolder", value); }
         }
@@ -568,11 +568,11 @@ namespace LorraTec.Utilities
         public String TempFolder
         {
             get {
-                String url = GetPropertyValue("TempFolder");
-                if (url.EndsWith("\\"))
-                    return GetPropertyValue("TempFolder");
+                String folder = GetPropertyValue("TempFolder");
+                if (folder.EndsWith("\\"))
+                    return folder;
                 else
-                    return GetPropertyValue("TempFolder") + "\\";
+                    return folder + "\\";
             }
             set { SetPropertyValue("TempFolder", value); }
         }
@@ -581,11 +581,11 @@ namespace LorraTec.Utilities
         {
             get
             {
-                String url = GetPropertyValue("IndexFolder");
-                if (url.EndsWith("\\"))
-                    return GetPropertyValue("IndexFolder");
+                String folder = GetPropertyValue("IndexFolder");
+                if (folder.EndsWith("\\"))
+                    return folder;
                 else
-                    return GetPropertyValue("IndexFolder") + "\\";
+                    return folder + "\\";
             }
             set { SetPropertyValue("IndexFolder", value); }
         }
@@ -594,11 +594,11 @@ namespace LorraTec.Utilities
         {
             get
             {
-                String url = GetPropertyValue("BooksFolder");
-                if (url.EndsWith("\\"))
-                    return GetPropertyValue("BooksFolder");
+                String folder = GetPropertyValue("BooksFolder");
+                if (folder.EndsWith("\\"))
+                    return folder;
                 else
-                    return GetPropertyValue("BooksFolder") + "\\";
+                    return folder + "\\";
             }
             set { SetPropertyValue("BooksFolder", value); }
         }

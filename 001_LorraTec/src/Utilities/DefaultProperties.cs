@@ -140,14 +140,14 @@ namespace LorraTec.Utilities
         ///     </list>
         /// </example>
         /// <returns>Value of <code>UserProperty</code> has on default, or <code>null</code></returns>
-        public string this[string value]
+        public string this[string name]
         {
             get
             {
                 // The name match is exact and case-sensitive. If a name were added twice, the
                 // first entry wins. An unknown or null name gives null.
                 UserProperty property = (from p in defaultProperties
-                        where p.Name.Equals(value)
+                        where p.Name.Equals(name)
                         select p)
                         .FirstOrDefault();
                 return property == null ? null : property.Value;

@@ -137,18 +137,18 @@ namespace LorraTec.Utilities
                 {
                     if (foundIndex > 0)
                     {
-                        int found = buffer.IndexOf(highlight.SearchText, comparison);
-                        // For example, with found = 50, get = 20 and the prefix is Substring(20,
-                        // 29): characters 20 to 48, so the character just before the match is left
-                        // out. When found < 30 the excerpt starts at 0 with no leading "...".
-                        int get = Math.Max(0, found - 30);
-                        if (get > 0)
+                        // For example, with foundIndex = 50, start = 20 and the prefix is
+                        // Substring(20, 29): characters 20 to 48, so the character just before the
+                        // match is left out. When foundIndex < 30 the excerpt starts at 0 with no
+                        // leading "...".
+                        int start = Math.Max(0, foundIndex - 30);
+                        if (start > 0)
                         {
-                            tb.Inlines.Add(new Run(string.Format("...{0} ", buffer.Substring(get, found - get - 1))));
+                            tb.Inlines.Add(new Run(string.Format("...{0} ", buffer.Substring(start, foundIndex - start - 1))));
                         }
                         else
                         {
-                            tb.Inlines.Add(new Run(string.Format("{0} ", buffer.Substring(get, found - get - 1))));
+                            tb.Inlines.Add(new Run(string.Format("{0} ", buffer.Substring(start, foundIndex - start - 1))));
                         }
                     }
                     // The highlighted run shows the matched text, followed by a space, on the
@@ -156,14 +156,14 @@ namespace LorraTec.Utilities
                     tb.Inlines.Add(new Run(string.Format("{0} ", buffer.Substring(foundIndex, highlightLen))) { Background = new SolidColorBrush(ApplicationProperties.Instance.SearchTextBackground) });
                     // For example, len = 500, foundIndex = 50 and highlightLen = 5 leave 445
                     // characters, so this takes 100 and adds "...".
-                    int to = Math.Min(100, len - foundIndex - highlightLen);
-                    if (to == 100)
+                    int after = Math.Min(100, len - foundIndex - highlightLen);
+                    if (after == 100)
                     {
-                        tb.Inlines.Add(new Run(string.Format("{0}...", buffer.Substring(foundIndex + highlightLen, to))));
+                        tb.Inlines.Add(new Run(string.Format("{0}...", buffer.Substring(foundIndex + highlightLen, after))));
                     }
                     else
                     {
-                        tb.Inlines.Add(new Run(string.Format("{0} ", buffer.Substring(foundIndex + highlightLen, to))));
+                        tb.Inlines.Add(new Run(string.Format("{0} ", buffer.Substring(foundIndex + highlightLen, after))));
                     }
                 }
                 else
@@ -176,7 +176,7 @@ namespace LorraTec.Utilities
             {
                 // Empty entries are removed because Contains("") is true, and an empty word would
                 // highlight every word.
-                string[] text = highlight.SearchText.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
+                string[] words = highlight.SearchText.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
 
                 tb.Inlines.Clear();
 
@@ -190,11 +190,11 @@ namespace LorraTec.Utilities
                 for (int i = 0; i < buffers.Length; i++)
                 {
                     bool foundMatch = false;
-                    for (int j = 0; j < text.Length; j++)
+                    for (int j = 0; j < words.Length; j++)
                     {
                         // This is an ordinal substring test, so a search word also highlights
                         // longer words that contain it.
-                        if (buffers[i].IndexOf(text[j], comparison) >= 0)
+                        if (buffers[i].IndexOf(words[j], comparison) >= 0)
                         {
                             foundMatch = true;
                             firstTry = true;

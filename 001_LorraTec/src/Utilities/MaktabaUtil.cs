@@ -367,17 +367,17 @@ namespace LorraTec.Utilities
         /// <returns></returns>
         public static string ExportPage(Book book, int page)
         {
-            string @pdfFile = ApplicationProperties.Instance.TempFolder + "bk" + book.MJBN + "_p" + page + ".JPG";
+            string imageFile = ApplicationProperties.Instance.TempFolder + "bk" + book.MJBN + "_p" + page + ".JPG";
 
-            if (File.Exists(@pdfFile))
-                return @pdfFile;
+            if (File.Exists(imageFile))
+                return imageFile;
             string file = ApplicationProperties.Instance.PDFFolder + book.PDF;
             if (File.Exists(file))
             {
                 Bitmap image = MuPdfWrapper.ExtractPage(file, page, 1.5f);
-                image.Save(@pdfFile, System.Drawing.Imaging.ImageFormat.Jpeg);
+                image.Save(imageFile, System.Drawing.Imaging.ImageFormat.Jpeg);
                 image.Dispose();
-                return @pdfFile;
+                return imageFile;
             }
             return "";
         }
@@ -388,13 +388,13 @@ namespace LorraTec.Utilities
         /// <param name="book"></param>
         public static void ExportThumb(Book book)
         {
-            string @pdfFile = "Thumbnails\\" + book.MJBN + ".JPG";
+            string thumbFile = "Thumbnails\\" + book.MJBN + ".JPG";
 
             string file = ApplicationProperties.Instance.PDFFolder + book.PDF;
-            if (!File.Exists(pdfFile) && File.Exists(file))
+            if (!File.Exists(thumbFile) && File.Exists(file))
             {
                 Bitmap image = MuPdfWrapper.ExtractPage(file, 1, 0.5f);
-                image.Save(@pdfFile, System.Drawing.Imaging.ImageFormat.Jpeg);
+                image.Save(thumbFile, System.Drawing.Imaging.ImageFormat.Jpeg);
                 image.Dispose();
             }
         }
@@ -436,7 +436,7 @@ namespace LorraTec.Utilities
             if (!baseDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 baseDir += Path.DirectorySeparatorChar;
 
-            using (ZipFile zip = ZipFile.Read(@zipFile))
+            using (ZipFile zip = ZipFile.Read(zipFile))
             {
                 foreach (ZipEntry e in zip)
                 {
@@ -487,13 +487,13 @@ namespace LorraTec.Utilities
                 {
                     using (var s = response.GetResponseStream())
                     {
-                        int b;
-                        long r = 0;
+                        int read;
+                        long received = 0;
                         // A length of -1 means the server sent none; the stream is then read to its end.
-                        while ((responseLength < 0 || r < responseLength) && (b = s.Read(input, 0, bufferSize)) > 0)
+                        while ((responseLength < 0 || received < responseLength) && (read = s.Read(input, 0, bufferSize)) > 0)
                         {
-                            r += b;
-                            stream.Write(input, 0, b);
+                            received += read;
+                            stream.Write(input, 0, read);
                         }
                     }
                 }

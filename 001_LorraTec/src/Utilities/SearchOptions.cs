@@ -12,10 +12,10 @@ namespace LorraTec.Utilities
         private SearchSet searchSet;
         private SearchMatch searchMatch;
         private IhrabMatch ihrabMatch;
-        private SearchIN searchFor;
+        private SearchIN searchIN;
         private SearchType searchType;
         private SearchCriteria searchCriteria;
-        private string search;
+        private string searchText;
 
         /// <summary>
         /// Gets or sets the search criteria
@@ -40,8 +40,8 @@ namespace LorraTec.Utilities
         /// </summary>
         public string SearchText
         {
-            get { return search; }
-            set { search = value; }
+            get { return searchText; }
+            set { searchText = value; }
         }
         /// <summary>
         /// Gets or sets the search set
@@ -75,8 +75,8 @@ namespace LorraTec.Utilities
         /// </summary>
         public SearchIN SearchIN
         {
-            get { return searchFor; }
-            set { searchFor = value; }
+            get { return searchIN; }
+            set { searchIN = value; }
         }
     }
 }

@@ -148,32 +148,32 @@ namespace LorraTec.Database.DAO
                     String[] cats = category.Name.Split(new String[] { ";", "؛" }, StringSplitOptions.RemoveEmptyEntries);
                     // The walk starts at parent id 1, so a first-level name is looked up and
                     // created under category 1.
-                    long d = 1;
+                    long parentID = 1;
                     foreach (String cat in cats)
                     {
                         // LIKE without wildcards compares the whole name. In SQLite it ignores
                         // ASCII case.
-                        Category catExists = DBHelper.DBConnection.Query<Category>("select * from categories where name like @Name and parentid=@parentID", new { Name = cat, parentID = d }).FirstOrDefault();
+                        Category catExists = DBHelper.DBConnection.Query<Category>("select * from categories where name like @Name and parentid=@parentID", new { Name = cat, parentID }).FirstOrDefault();
 
                         if (catExists != null)
                         {
-                            d = catExists.CategoryID;
+                            parentID = catExists.CategoryID;
                         }
                         else
                         {
                             // Each missing level is a category of its own, and Add assigns its
                             // new id. The next level is then created under that id.
-                            Category newCategory = new Category { Name = cat, ParentID = d };
+                            Category newCategory = new Category { Name = cat, ParentID = parentID };
                             categoryDAO.Add(newCategory);
 
-                            d = newCategory.CategoryID;
+                            parentID = newCategory.CategoryID;
                         }
                     }
 
                     // This runs once per category row: each row gives a books row and a cache
                     // entry of its own for one MJBN. A file with no category rows adds no book at
                     // all.
-                    AddToCategory(book, d);
+                    AddToCategory(book, parentID);
                 }
 
                 IList<Note> notes = c.Query<Note>("select * from notes").ToList<Note>();

@@ -21,10 +21,10 @@ namespace LorraTec.Database.DAO
 		/// <summary>
 		/// Keeps recentbookid unchanged, so the entry keeps its place in the order.
 		/// </summary>
-		public void Update(RecentBook RecentBook)
+		public void Update(RecentBook recentBook)
 		{
             DBHelper.DBConnection.Execute(
-				@"update RecentBooks SET MJBN=@MJBN, pageno=@PageNo where recentbookid=@RecentBookID", RecentBook);
+				@"update RecentBooks SET MJBN=@MJBN, pageno=@PageNo where recentbookid=@RecentBookID", recentBook);
 		}
 
         public void Delete(RecentBook recentBook)

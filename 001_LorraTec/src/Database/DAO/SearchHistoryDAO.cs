@@ -22,14 +22,14 @@ namespace LorraTec.Database.DAO
             return DBHelper.DBConnection.Query<SearchHistory>("select searchhistoryid, history from SearchHistory order by searchhistoryid desc").ToList();
         }
 
-        public void Update(SearchHistory RecentBook)
+        public void Update(SearchHistory searchHistory)
         {
-            DBHelper.DBConnection.Execute("update SearchHistory SET history=@History where searchhistoryid=@SearchHistoryID", RecentBook);
+            DBHelper.DBConnection.Execute("update SearchHistory SET history=@History where searchhistoryid=@SearchHistoryID", searchHistory);
         }
 
-        public void Delete(SearchHistory recentBook)
+        public void Delete(SearchHistory searchHistory)
         {
-            DBHelper.DBConnection.Execute("delete from SearchHistory where searchhistoryid=@SearchHistoryID", recentBook);
+            DBHelper.DBConnection.Execute("delete from SearchHistory where searchhistoryid=@SearchHistoryID", searchHistory);
         }
 
         public void DeleteAll()

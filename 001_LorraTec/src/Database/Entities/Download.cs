@@ -150,18 +150,18 @@ namespace LorraTec.Database.Entities
             {
                 if (BookType == 1)
                 {
-                    string ZipFilePath = ApplicationProperties.Instance.TempFolder + MJBN + ".zip";
-                    string MJBPath = ApplicationProperties.Instance.TempFolder + MJBN + ".mjb";
-                    MaktabaUtil.Unzip(ZipFilePath, ApplicationProperties.Instance.TempFolder);
-                    booksDAO.ImportBook(MJBPath);
-                    File.Delete(ZipFilePath);
-                    File.Delete(MJBPath);
+                    string zipFilePath = ApplicationProperties.Instance.TempFolder + MJBN + ".zip";
+                    string mjbPath = ApplicationProperties.Instance.TempFolder + MJBN + ".mjb";
+                    MaktabaUtil.Unzip(zipFilePath, ApplicationProperties.Instance.TempFolder);
+                    booksDAO.ImportBook(mjbPath);
+                    File.Delete(zipFilePath);
+                    File.Delete(mjbPath);
                     DownloadStatus = DownloadStatus.FINISH;
                 }
                 else
                 {
-                    string Temp = ApplicationProperties.Instance.TempFolder + PDF;
-                    File.Move(Temp, ApplicationProperties.Instance.PDFFolder + PDF);
+                    string tempFile = ApplicationProperties.Instance.TempFolder + PDF;
+                    File.Move(tempFile, ApplicationProperties.Instance.PDFFolder + PDF);
                 }
                 // This assignment re-enters the setter: FINISH clears Error and deletes the
                 // Downloads row.

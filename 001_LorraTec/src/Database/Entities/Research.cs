@@ -11,7 +11,7 @@ namespace LorraTec.Database.Entities
     /// </summary>
     public class Research : INotifyPropertyChanged
     {
-        ResearchDAO researches = new ResearchDAO();
+        ResearchDAO researchDAO = new ResearchDAO();
         string name;
         public long ResearchID { get; set; }
         public string Name

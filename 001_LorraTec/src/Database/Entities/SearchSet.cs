@@ -10,7 +10,7 @@ namespace LorraTec.Database.Entities
     /// </summary>
     public class SearchSet : INotifyPropertyChanged
     {
-        SearchSetDAO searchSets = new SearchSetDAO();
+        SearchSetDAO searchSetDAO = new SearchSetDAO();
         SearchSetItemDAO searchSetItemDAO = new SearchSetItemDAO();
         public SearchSet()
         {
