@@ -402,10 +402,10 @@ namespace LorraTec
 
         private void CheckProgramUpdate_Click(object sender, RoutedEventArgs e)
         {
-            bool updated = AutoUpdateDialog.ShowIfUpdateAvailable(Settings.Default, MaktabaUtil.GetMediaFireLink("MJSU.xml", "LiveUpdates", ""));
+            bool updateAvailable = AutoUpdateDialog.ShowIfUpdateAvailable(Settings.Default, MaktabaUtil.GetMediaFireLink("MJSU.xml", "LiveUpdates", ""));
             Settings.Default.Save();
 
-            if (!updated)
+            if (!updateAvailable)
                 MessageBox.Show(MaktabaUtil.GetString("updatedMsg"), "", MessageBoxButton.OK, MessageBoxImage.Information);
         }
 

@@ -137,16 +137,16 @@ namespace Update
                 }
 
                 xd.LoadXml(text);
-                XmlNode product = xd.SelectSingleNode("Product/Release");
+                XmlNode release = xd.SelectSingleNode("Product/Release");
 
-                string version = GetNodeText(product, "@Version");
+                string version = GetNodeText(release, "@Version");
                 if (version != null) LatestVersion = new Version(version);
 
-                string reasons = GetNodeText(product, "ReasonsToUpdate");
+                string reasons = GetNodeText(release, "ReasonsToUpdate");
                 if (reasons != null) ReasonsToUpdate = reasons;
 
                 // Извлекаем URL
-                string url = GetNodeText(product, "@Download");
+                string url = GetNodeText(release, "@Download");
                 if (url != null) DownloadUrl = url;
                 
                 // Есть ли свежее обновление?
@@ -304,13 +304,13 @@ namespace Update
             
             try
             {
-                byte[] _mem = File.ReadAllBytes("LorraTec.exe");
+                byte[] rawAssembly = File.ReadAllBytes("LorraTec.exe");
 
-                Assembly _asm = Assembly.Load(_mem);
+                Assembly assembly = Assembly.Load(rawAssembly);
 
                 this.ProductName = "LorraTec";
-                this.YourVersion = _asm.GetName().Version;
-                this.YourVersionString = _asm.GetName().Version.ToString();
+                this.YourVersion = assembly.GetName().Version;
+                this.YourVersionString = assembly.GetName().Version.ToString();
                 DownloadLatestVersionInfo();
             }
             catch (Exception ex) {

@@ -52,14 +52,14 @@ namespace LorraTec.Dialogs
             LorraTec.Utilities.MaktabaUtil.InitLanguage(Resources);
             IsUpdating = false;
             IsUpdateAvailable = false;
-            Loaded += StatusListDialogLoaded;
+            Loaded += AutoUpdateDialog_Loaded;
         }
 
         /// <summary>
         /// Fills the captions and fields from the version check, running the check first only if no
         /// earlier call has done it.
         /// </summary>
-        void StatusListDialogLoaded(object sender, RoutedEventArgs e)
+        void AutoUpdateDialog_Loaded(object sender, RoutedEventArgs e)
         {
             if (!_hasCheckedVersion)
                 UpdateVersionInfo();
@@ -142,11 +142,11 @@ namespace LorraTec.Dialogs
             doc.XmlResolver = null;
             try
             {
-                var webclient = (HttpWebRequest)WebRequest.Create(UpdateUrl);
-                LorraTec.Utilities.MaktabaUtil.SetProxySettings(webclient);
+                var request = (HttpWebRequest)WebRequest.Create(UpdateUrl);
+                LorraTec.Utilities.MaktabaUtil.SetProxySettings(request);
 
                 string response = "";
-                using (StreamReader sr = new StreamReader(webclient.GetResponse().GetResponseStream()))
+                using (StreamReader sr = new StreamReader(request.GetResponse().GetResponseStream()))
                 {
                     response = sr.ReadToEnd();
                 }

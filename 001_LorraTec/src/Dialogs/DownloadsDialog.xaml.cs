@@ -60,11 +60,11 @@ namespace LorraTec.Dialogs
             // the selection and ignore lists read.
             allDownloads = new List<Download>();
             IList<Download> model = new List<Download>();
-            Download parent1 = new Download() { Name = "کتب خانہ", IsExpanded = true };
-            model.Add(parent1);
+            Download root = new Download() { Name = "کتب خانہ", IsExpanded = true };
+            model.Add(root);
             foreach (var b in downloads)
             {
-                Download current = parent1;
+                Download current = root;
 
                 // Category and name form one path split on both ';' and '؛', with empty parts
                 // dropped. Category "A;B" and name "C" give root › A › B › C.
@@ -74,34 +74,34 @@ namespace LorraTec.Dialogs
                 {                    
                     // Existing category nodes with the same name are reused, so books that share a
                     // category prefix merge under one branch. The book itself always gets its own node.
-                    var c2 = current.Children.Where(n => n.Name.Equals(splits[i])).FirstOrDefault();
+                    var existing = current.Children.Where(n => n.Name.Equals(splits[i])).FirstOrDefault();
 
-                    if (c2 == null || i == splits.Length - 1)
+                    if (existing == null || i == splits.Length - 1)
                     {
-                        Download c3 = new Download() { Name = splits[i] };
-                        current.Children.Add(c3);
-                        c3.Parent = current;
+                        Download node = new Download() { Name = splits[i] };
+                        current.Children.Add(node);
+                        node.Parent = current;
                         if (i == splits.Length - 1)
                         {
                             // Adds the version unless the name already contains "(V". For example,
                             // "C" at version 3 becomes "C (V3)".
-                            c3.Name = b.Name.Contains("(V") ? b.Name : b.Name + " (V" + b.Version + ")";
-                            c3.MJBN = b.MJBN;
-                            c3.Version = b.Version;
-                            c3.Category = b.Category;
-                            c3.Action = b.Action;
-                            c3.PDF = b.PDF;
-                            c3.Status = b.Status;
-                            c3.BookType = b.BookType;
-                            c3.CurrentBytes = b.CurrentBytes;
-                            c3.DownloadStatus = b.DownloadStatus;
-                            allDownloads.Add(c3);
+                            node.Name = b.Name.Contains("(V") ? b.Name : b.Name + " (V" + b.Version + ")";
+                            node.MJBN = b.MJBN;
+                            node.Version = b.Version;
+                            node.Category = b.Category;
+                            node.Action = b.Action;
+                            node.PDF = b.PDF;
+                            node.Status = b.Status;
+                            node.BookType = b.BookType;
+                            node.CurrentBytes = b.CurrentBytes;
+                            node.DownloadStatus = b.DownloadStatus;
+                            allDownloads.Add(node);
                         }
-                        current = c3;
+                        current = node;
                     }
                     else
                     {
-                        current = c2;
+                        current = existing;
                     }
                 }              
             }  

@@ -19,10 +19,10 @@ namespace LorraTec.Dialogs
 
         private ObservableCollection<Author> authors;
 
-		public EditBookInfoDialog(Book book, BookDAO books)
+		public EditBookInfoDialog(Book book, BookDAO bookDAO)
 		{
             this.book = book;
-            booksDAO = books;
+            booksDAO = bookDAO;
             authors = new ObservableCollection<Author>();
 
 			this.InitializeComponent();
@@ -84,14 +84,14 @@ namespace LorraTec.Dialogs
 
         private void btnNewAuthor_Click(object sender, RoutedEventArgs e)
         {
-            Dialogs.InputDialog d = new InputDialog("نیا مصنف", "نام", "");
-            d.Owner = Window.GetWindow(this);
-            d.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            InputDialog dialog = new InputDialog("نیا مصنف", "نام", "");
+            dialog.Owner = Window.GetWindow(this);
+            dialog.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             
             var author = new Author();
-            if (d.ShowDialog() == true)
+            if (dialog.ShowDialog() == true)
             {
-                author.Name = d.InputText;
+                author.Name = dialog.InputText;
                 // last_insert_rowid is read on the same connection in the same command, so it
                 // returns the ID of the row just inserted.
                 author.AuthorID = DBHelper.DBConnection.Query<long>("insert into authors (name) values(@Name); select last_insert_rowid()", author).FirstOrDefault();

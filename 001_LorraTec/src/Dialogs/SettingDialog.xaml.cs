@@ -796,9 +796,9 @@ namespace LorraTec.Dialogs
         /// </summary>
         private void checkSoftUpdate_Click(object sender, RoutedEventArgs e)
         {
-            bool updated = AutoUpdateDialog.ShowIfUpdateAvailable(LorraTec.Properties.Settings.Default, MaktabaUtil.GetMediaFireLink("MJSU.xml", "LiveUpdates", ""));
+            bool updateAvailable = AutoUpdateDialog.ShowIfUpdateAvailable(LorraTec.Properties.Settings.Default, MaktabaUtil.GetMediaFireLink("MJSU.xml", "LiveUpdates", ""));
 
-            if (!updated)
+            if (!updateAvailable)
                 MessageBox.Show(MaktabaUtil.GetString("updatedMsg"), "", MessageBoxButton.OK, MessageBoxImage.Information);
         }
     }
