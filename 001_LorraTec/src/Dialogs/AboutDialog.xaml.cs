@@ -43,7 +43,6 @@ namespace LorraTec.Dialogs
 			get
 			{
 				System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
-				FileInfo fi = new FileInfo(assembly.Location);
 				return "Version: " + assembly.GetName().Version;
 			}
 		}

@@ -117,7 +117,6 @@ namespace LorraTec.Dialogs
                 if (ProductName == null)
                     ProductName = info.ProductName;
 
-                var appFile = new FileInfo(CurrentAssembly.Location);
                 YourVersion = CurrentAssembly.GetName().Version;
                 YourVersionString = CurrentAssembly.GetName().Version.ToString();
 

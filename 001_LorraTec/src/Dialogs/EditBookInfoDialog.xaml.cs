@@ -44,7 +44,7 @@ namespace LorraTec.Dialogs
             // when nothing is selected.
             book.Language = cboLanguages.SelectedIndex == 0 ? "ur" : cboLanguages.SelectedIndex == 1 ? "ar" : "en";
             booksDAO.UpdateInfo(book);
-            base.DialogResult = new bool?(true);
+            DialogResult = true;
             this.Close();
         }
 

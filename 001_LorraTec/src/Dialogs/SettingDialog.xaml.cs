@@ -716,7 +716,7 @@ namespace LorraTec.Dialogs
             int counter = 0;
             int total = allBooks.Count;
 
-            var dr = ProgressDialog.Execute(this, MaktabaUtil.GetString("creatingThumbs"), (bw, we) =>
+            ProgressDialog.Execute(this, MaktabaUtil.GetString("creatingThumbs"), (bw, we) =>
             {
                 for (var i = 0; i < total; i++)
                 {
@@ -724,10 +724,10 @@ namespace LorraTec.Dialogs
 
                     counter++;
 
-                    // Both operands are cast to double before dividing. With integers, 1 / 4 gives
-                    // 0, while as doubles it gives 0.25, which becomes 25 after multiplying by
-                    // 100. The (int) cast below then drops any fraction.
-                    double percentage = ((double)counter / (double)total) * 100;
+                    // counter is cast to double, so the division keeps its fraction: 1 / 4 gives
+                    // 0.25, which becomes 25 after multiplying by 100. The (int) cast below then
+                    // drops any fraction.
+                    double percentage = ((double)counter / total) * 100;
 
                     // A true result ends the loop at once. Thumbnails already exported stay on
                     // disk.

@@ -122,7 +122,6 @@ namespace LorraTec.Utilities
 
         public static void InitLanguage(ResourceDictionary resources)
         {
-            ResourceDictionary dict = new ResourceDictionary();
             switch (ApplicationProperties.Instance.Language)
             {
                 case "English":

@@ -203,8 +203,7 @@ namespace LorraTec.Utilities
             // The config sets no token cap on a field, so long pages are indexed in full, and its
             // CREATE_OR_APPEND mode adds to an existing index or creates a new one. The caller owns
             // the writer and must dispose it.
-            IndexWriter writer = new IndexWriter(directory, new IndexWriterConfig(LuceneVersion.LUCENE_48, analyzer));
-            return writer;            
+            return new IndexWriter(directory, new IndexWriterConfig(LuceneVersion.LUCENE_48, analyzer));
         }
 
         /// <summary>

@@ -108,7 +108,7 @@ namespace LorraTec.Database.DAO
             Book book = new Book();
             authorDAO = new AuthorDAO();
 
-            using (SQLiteConnection c = DBHelper.DBFileConnection(file, ("codeMJB")))
+            using (SQLiteConnection c = DBHelper.DBFileConnection(file, "codeMJB"))
             {
                 c.Open();
 
@@ -408,9 +408,7 @@ namespace LorraTec.Database.DAO
                 bookConnection.Open();
 
                 // Null when no row has this page number.
-                String MatnPage = bookConnection.Query<String>("select content from contents where pageno=@Page", new { Page }).FirstOrDefault();
-
-                return MatnPage;
+                return bookConnection.Query<String>("select content from contents where pageno=@Page", new { Page }).FirstOrDefault();
             }
         }
 
@@ -450,14 +448,12 @@ namespace LorraTec.Database.DAO
             {
                 bookConnection.Open();
 
-                IList<SearchResult> results = bookConnection.Query<SearchResult>(BuildQuery(searchOptions), GetParameters(bookSpecific, searchOptions))
+                return bookConnection.Query<SearchResult>(BuildQuery(searchOptions), GetParameters(bookSpecific, searchOptions))
                     .Select(c =>
                                 {
                                     c.SearchOptions = searchOptions;
                                     return c;
                                 }).ToList();
-
-                return results;
             }
         }
 

@@ -40,15 +40,13 @@ namespace LorraTec.Database.DAO
         {
             // Returns null when the page has no note; if there are several, only the first is
             // returned.
-            Note note = DBHelper.DBConnection.Query<Note>("select noteid, notes, MJBN, pageno from notes where MJBN=@MJBN and pageno=@page", new { MJBN = book.MJBN, page = page }).FirstOrDefault();
-            return note;
+            return DBHelper.DBConnection.Query<Note>("select noteid, notes, MJBN, pageno from notes where MJBN=@MJBN and pageno=@page", new { MJBN = book.MJBN, page = page }).FirstOrDefault();
         }
 
         public IList<Note> ReadAll(string MJBN)
         {
             // Gives an empty list when the book has no notes.
-            IList<Note> notes = DBHelper.DBConnection.Query<Note>("select noteid, notes, pageno, MJBN from notes where MJBN=@MJBN", new { MJBN = MJBN }).ToList();
-            return notes;
+            return DBHelper.DBConnection.Query<Note>("select noteid, notes, pageno, MJBN from notes where MJBN=@MJBN", new { MJBN = MJBN }).ToList();
         }
 
         public IList<SearchResult> Search(SearchOptions searchOptions)
@@ -56,13 +54,12 @@ namespace LorraTec.Database.DAO
             // Query text and parameters come from the same options, so the parameter names must
             // match the placeholders BuildQuery writes.
             // Each result carries the options, as book results do, so it can be shown highlighted.
-            IList<SearchResult> searchResults = DBHelper.DBConnection.Query<SearchResult>(BuildQuery(searchOptions), GetParameters(searchOptions))
+            return DBHelper.DBConnection.Query<SearchResult>(BuildQuery(searchOptions), GetParameters(searchOptions))
                 .Select(r =>
                             {
                                 r.SearchOptions = searchOptions;
                                 return r;
                             }).ToList();
-            return searchResults;
         }
 
         // this function builds the parameters based upon the searchOptions

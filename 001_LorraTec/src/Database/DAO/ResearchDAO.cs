@@ -49,18 +49,14 @@ namespace LorraTec.Database.DAO
 		public Research Read(long id)
 		{
             // Returns null when no research has this ID.
-            var research = DBHelper.DBConnection.Query<Research>(
+            return DBHelper.DBConnection.Query<Research>(
 				"select researchid, name from researches where researchid=@id", new { id }).FirstOrDefault();
-
-			return research;
 		}
 
 		public IList<Research> ReadAll()
 		{
-            var researches = DBHelper.DBConnection.Query<Research>(
+            return DBHelper.DBConnection.Query<Research>(
 				"select researchid, name from researches").ToList();
-
-			return researches;
 		}
 	}
 }

@@ -20,8 +20,7 @@ namespace LorraTec.Database.DAO
 
         public ResearchItem Read(long id)
         {
-            ResearchItem researchItem = DBHelper.DBConnection.Query<ResearchItem>("select * from researchitems where researchitemid=@id order by sortkey", new { id }).FirstOrDefault();
-            return researchItem;
+            return DBHelper.DBConnection.Query<ResearchItem>("select * from researchitems where researchitemid=@id order by sortkey", new { id }).FirstOrDefault();
         }
 
         public void Delete(ResearchItem researchItem)
@@ -31,8 +30,7 @@ namespace LorraTec.Database.DAO
 
         public IList<ResearchItem> ReadAll(long id)
         {
-            IList<ResearchItem> researchItems = DBHelper.DBConnection.Query<ResearchItem>("select * from researchitems where researchid=@id order by sortkey", new { id }).ToList();
-            return researchItems;
+            return DBHelper.DBConnection.Query<ResearchItem>("select * from researchitems where researchid=@id order by sortkey", new { id }).ToList();
         }
     }
 }

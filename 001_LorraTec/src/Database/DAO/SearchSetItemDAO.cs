@@ -30,21 +30,18 @@ namespace LorraTec.Database.DAO
 
         public SearchSetItem Read(int id)
         {
-            SearchSetItem searchSetItem = DBHelper.DBConnection.Query<SearchSetItem>("select searchsetitemid, searchsetid, MJBN from searchsetitems where searchsetitemid=@id", new { id }).FirstOrDefault();
-            return searchSetItem;
+            return DBHelper.DBConnection.Query<SearchSetItem>("select searchsetitemid, searchsetid, MJBN from searchsetitems where searchsetitemid=@id", new { id }).FirstOrDefault();
         }
 
         public IList<Book> ReadAll(long id)
         {
             if (id == 0)
             {
-                IList<Book> books = DBHelper.DBConnection.Query<Book>("select name, categoryid, authorid, sortkey, MJBN, pdf, language from books order by sortkey").ToList();
-                return books;
+                return DBHelper.DBConnection.Query<Book>("select name, categoryid, authorid, sortkey, MJBN, pdf, language from books order by sortkey").ToList();
             }
             else
             {
-                IList<Book> books = DBHelper.DBConnection.Query<Book>("select b.name, b.pdf, b.sortkey, s.searchsetid, b.MJBN from books b, searchsetitems s where b.MJBN=s.MJBN and s.searchsetid=@id", new { id }).ToList();
-                return books;
+                return DBHelper.DBConnection.Query<Book>("select b.name, b.pdf, b.sortkey, s.searchsetid, b.MJBN from books b, searchsetitems s where b.MJBN=s.MJBN and s.searchsetid=@id", new { id }).ToList();
             }
         }
     }

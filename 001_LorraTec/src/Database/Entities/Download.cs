@@ -129,7 +129,7 @@ namespace LorraTec.Database.Entities
                 // of dividing by zero.
                 if (TotalBytes == 0L) return 0;
                 else
-                    return ((float)CurrentBytes / (float)TotalBytes) * 100.0f;
+                    return ((float)CurrentBytes / TotalBytes) * 100.0f;
             }
         }
 
