@@ -145,11 +145,11 @@ namespace Update
                 string reasons = GetNodeText(release, "ReasonsToUpdate");
                 if (reasons != null) ReasonsToUpdate = reasons;
 
-                // Извлекаем URL
+                // Read the download URL
                 string url = GetNodeText(release, "@Download");
                 if (url != null) DownloadUrl = url;
                 
-                // Есть ли свежее обновление?
+                // Is there a newer version?
                 IsUpdateAvailable = YourVersion < LatestVersion;
             }
             catch (Exception ex)
@@ -161,17 +161,17 @@ namespace Update
          #endregion
         #region File functions
         /// <summary>
-        /// Загружает файл по указанному http-URL
+        /// Downloads the file at the given http URL
         /// </summary>
-        /// <param name="url">Адрес загрузки файла</param>
-        /// <param name="path">Путь для сохранения файла</param>
+        /// <param name="url">Address of the file to download</param>
+        /// <param name="path">Path to save the file to</param>
         public void Download(string url,string path )
         {
              int chunkSize = 10 * 1024; // 10 Kb
-             byte[] chunk = new byte[chunkSize];  // буфер для считывания одной порции 
-            int bytes;                  // реальное количество считанных байт
-            double size = 0;            // размер файла
-            double downloaded = 0;      // сколько уже скачали 
+             byte[] chunk = new byte[chunkSize];  // buffer for reading one chunk
+            int bytes;                  // number of bytes actually read
+            double size = 0;            // file size
+            double downloaded = 0;      // bytes downloaded so far
             FileStream fs = new FileStream(path, FileMode.Create);
 
             HttpWebRequest webReq;
@@ -183,7 +183,7 @@ namespace Update
                     webReq = (HttpWebRequest)WebRequest.Create(url);
                     SetProxy(webReq);
                     webResp = (HttpWebResponse)webReq.GetResponse();
-                    size = webResp.ContentLength;   // размер файла, -1 если сервер его не сообщает
+                    size = webResp.ContentLength;   // file size, -1 if the server does not send it
                 }
                 catch (Exception ex)
                 {
@@ -192,11 +192,11 @@ namespace Update
                 }
                 while (size < 0 || downloaded < size)
                 {
-                    // получаем следующую порцию
+                    // read the next chunk
                     bytes = webResp.GetResponseStream().Read(chunk, 0, chunkSize);
                     if (bytes == 0) break;
                     downloaded += bytes;
-                    // записываем её в файл
+                    // write it to the file
                     fs.Write(chunk, 0, bytes);
                     if (size > 0) ProgressValue=(downloaded/ size*100);
                 }
@@ -253,7 +253,7 @@ namespace Update
                     catch { } // Locked Files will bug out so don't crash
                 }
 
-                // after this temp directory is useless so lets delete it nad remove zip package form temp
+                // after this temp directory is useless so lets delete it and remove zip package from temp
                 Directory.Delete(@".\Temp\SEUpdate", true);
                 File.Delete(@".\Temp\LorraTec.zip");
              

@@ -11,7 +11,7 @@ using System.Windows.Controls;
 namespace LorraTec.Dialogs
 {
     /// <summary>
-    /// Downloads a Version file, compares it with the currect assmbly, and shows a dialog to 
+    /// Downloads a Version file, compares it with the current assembly, and shows a dialog to 
     /// allow downloading the latest version.
     /// </summary>
     public partial class AutoUpdateDialog : Window

@@ -55,7 +55,7 @@ namespace LorraTec.Utilities
         }
 
         /// <summary>
-        /// Static intializer for the <code>DefaultProperties</code> class.
+        /// Static initializer for the <code>DefaultProperties</code> class.
         /// It initializes the <code>IList</code> of <code>UserProperty</code> for default values
         /// </summary>
         static DefaultProperties()

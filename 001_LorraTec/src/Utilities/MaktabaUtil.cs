@@ -23,7 +23,7 @@ namespace LorraTec.Utilities
     using Ionic.Zip;
 
     /// <summary>
-    ///Provides utility funcitons
+    ///Provides utility functions
     /// </summary>
     public class MaktabaUtil
     {
@@ -37,7 +37,7 @@ namespace LorraTec.Utilities
         #region Properties
 
         /// <summary>
-        /// Gets a list of all applicaiton tags
+        /// Gets a list of all application tags
         /// </summary>
         public static IList<string> Tags { get { return tags; } }
 
@@ -359,7 +359,7 @@ namespace LorraTec.Utilities
         }
 
         /// <summary>
-        /// Exports a specfied page of book
+        /// Exports a specified page of book
         /// </summary>
         /// <param name="book"></param>
         /// <param name="page"></param>

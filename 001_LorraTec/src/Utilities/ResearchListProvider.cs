@@ -23,7 +23,7 @@ namespace LorraTec.Utilities
         private ResearchDAO researchDAO;
 
         /// <summary>
-        /// Default constructor of <code>ResearchListProvider</code> instanciates the
+        /// Default constructor of <code>ResearchListProvider</code> instantiates the
         /// <code>ResearchDAO</code> variable
         /// </summary>
         private ResearchListProvider()

@@ -231,7 +231,7 @@ namespace LorraTec.Database.DAO
         }
 
         /// <summary>
-        /// This function deletes a book including it's PDF file
+        /// This function deletes a book including its PDF file
         /// </summary>
         /// <param name="book">Book that is to be deleted along with its pdf</param>
         public void DeleteWithPDF(Book book)

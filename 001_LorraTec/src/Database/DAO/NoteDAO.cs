@@ -85,7 +85,7 @@ namespace LorraTec.Database.DAO
             }
             else
             {
-                // words are seperated by ' ' ie space
+                // words are separated by ' ' ie space
                 string[] words = searchOptions.SearchText.Split(' ');
                 // Splits on single spaces exactly as BuildQuery does, so word i binds to @Text{i}.
                 // Empty text or a double space gives an empty word, "%%", which matches every
