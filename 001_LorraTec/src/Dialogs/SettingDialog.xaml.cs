@@ -744,11 +744,11 @@ namespace LorraTec.Dialogs
         /// </summary>
         private void btnIndexFolder_Click(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.FolderBrowserDialog fs = new System.Windows.Forms.FolderBrowserDialog();
+            System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
 
-            if (fs.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                this.txtIndex.Text = fs.SelectedPath;
+                this.txtIndex.Text = dialog.SelectedPath;
             }
         }
 
@@ -757,11 +757,11 @@ namespace LorraTec.Dialogs
         /// </summary>
         private void btnPDFFolder_Click(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.FolderBrowserDialog fs = new System.Windows.Forms.FolderBrowserDialog();
+            System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
 
-            if (fs.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                this.txtPDF.Text = fs.SelectedPath;
+                this.txtPDF.Text = dialog.SelectedPath;
             }
         }
 
@@ -770,11 +770,11 @@ namespace LorraTec.Dialogs
         /// </summary>
         private void btnBooksFolder_Click(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.FolderBrowserDialog fs = new System.Windows.Forms.FolderBrowserDialog();
+            System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
 
-            if (fs.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                this.txtBooks.Text = fs.SelectedPath;
+                this.txtBooks.Text = dialog.SelectedPath;
             }
         }
 
@@ -783,11 +783,11 @@ namespace LorraTec.Dialogs
         /// </summary>
         private void btnTempFolder_Click(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.FolderBrowserDialog fs = new System.Windows.Forms.FolderBrowserDialog();
+            System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
 
-            if (fs.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                this.txtTemp.Text = fs.SelectedPath;
+                this.txtTemp.Text = dialog.SelectedPath;
             }
         }
 
