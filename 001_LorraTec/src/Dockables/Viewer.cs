@@ -23,7 +23,7 @@ namespace LorraTec.Dockables
         {
             FlowDocument doc = new FlowDocument();
             Paragraph para = new Paragraph();
-            string fontName = "";
+            string tag = "";
 
             // Vowel marks are stripped before splitting unless the setting shows them.
             if (!ApplicationProperties.ShowIhrab)
@@ -41,10 +41,10 @@ namespace LorraTec.Dockables
                 if (MaktabaUtil.IsTag(block))
                 {
                     // The next block is the passage text, which takes this tag's styling.
-                    fontName = block;
+                    tag = block;
                     continue;
                 }
-                if (string.IsNullOrEmpty(fontName))
+                if (string.IsNullOrEmpty(tag))
                 {
                     para.Inlines.Add(new Run(block));
                 }
@@ -52,12 +52,12 @@ namespace LorraTec.Dockables
                 {
                     para.Inlines.Add(new Run(block)
                     {
-                        FontFamily = MaktabaUtil.GetTagFont(fontName),
-                        FontSize = MaktabaUtil.GetTagFontSize(fontName),
-                        Foreground = MaktabaUtil.GetTagTextColor(fontName),
+                        FontFamily = MaktabaUtil.GetTagFont(tag),
+                        FontSize = MaktabaUtil.GetTagFontSize(tag),
+                        Foreground = MaktabaUtil.GetTagTextColor(tag),
                     });
                     // Reset so that only the one passage is styled.
-                    fontName = "";
+                    tag = "";
                 }
             }
             doc.Blocks.Add(para);
